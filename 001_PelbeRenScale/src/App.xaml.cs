@@ -1,0 +1,28 @@
+using System;
+using System.Threading;
+using System.Windows;
+
+namespace PelbeRenScale
+{
+    public partial class App : Application
+    {
+        /// <summary>
+        /// Kept in a field so the named mutex stays referenced for the whole run.
+        /// </summary>
+        private Mutex mutex;
+
+        public App()
+        {
+            Boolean lastInstance;
+
+            mutex = new Mutex(false, "ScalePos", out lastInstance);
+
+            // The out value is false when a mutex named "ScalePos" already existed, meaning
+            // another copy is running, so this copy shuts down.
+            if (lastInstance == false)
+            {
+                Application.Current.Shutdown();
+            }
+        }
+    }
+}

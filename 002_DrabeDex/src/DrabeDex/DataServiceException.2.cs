@@ -1,0 +1,30 @@
+using System;
+
+namespace DrabeDex
+{
+	/// <summary>
+	/// Passes a DataServiceException to event handlers. It is set only through the constructor.
+	/// </summary>
+	public class DataServiceExceptionEventArgs : EventArgs
+	{
+		public DataServiceExceptionEventArgs(DataServiceException exception)
+		{
+			this.Exception = exception;
+		}
+		
+		public DataServiceException Exception { get; private set; }
+	}
+	
+	/// <summary>
+	/// Passes the selected Document to event handlers. It is set only through the constructor.
+	/// </summary>
+	public class DocumentSelectedEventArgs : EventArgs
+	{
+		public DocumentSelectedEventArgs(Document doc)
+		{
+			this.Document = doc;
+		}
+		
+		public Document Document { get; private set; }
+	}
+}

@@ -213,10 +213,10 @@ namespace DrabeDex
                         break;
                 }
 
-                // Ninguna leaves the figure list empty, so the rectangle is returned on its own.
+                // None leaves the figure list empty, so the rectangle is returned on its own.
                 // Any unlisted value is unioned with an empty path and draws the same rectangle.
                 Geometry geometry;
-                if (PosicionFlecha == PosicionFlecha.Ninguna)
+                if (PosicionFlecha == PosicionFlecha.None)
                 {
                     geometry = rectGeometry;
                 }

@@ -1,4 +1,3 @@
-using GestureControl;
 
 namespace DrabeDex
 {

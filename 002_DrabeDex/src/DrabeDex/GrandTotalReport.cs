@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
-using EPELSA.Controles.Base;
 using EPELSA; 
 using System.Windows;
 using Informes;
-using EPELSA.Data;
 
 namespace DrabeDex
 {

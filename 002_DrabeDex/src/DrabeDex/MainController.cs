@@ -223,7 +223,7 @@ namespace DrabeDex
 
             // The splash and logo panel are created before the test runs, because ExecuteScaleTest
             // uses both.
-            scale.StateChanged += new EventHandler<RefreshEventArgs>(scale_StateChanged);
+            scale.StateChanged += new EventHandler<EPELSA.RefreshEventArgs>(scale_StateChanged);
             splash = new Splash(window.RootPanel);
             splash.OnClose += new EventHandler(splash_OnClose);
             logoPanel = new LogoPanel(window.RootPanel);

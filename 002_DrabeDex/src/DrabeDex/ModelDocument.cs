@@ -105,7 +105,7 @@ namespace DrabeDex
                 }
                 catch (DataServiceException ex)
                 {
-                    if (ex.ExceptionType == DataServiceExceptionType.Timeout)
+                    if (ex.ExceptionType == DataServiceExceptionType.ConnectionNotAvailable)
                     {
                         // Si está local pero no puede conectar avisamos que está en local
                         SendDocumentMessage(DocumentMessageType.ConnectionOffLine, "");
@@ -185,7 +185,7 @@ namespace DrabeDex
             catch (DataServiceException ex)
             {
                 // Si se ha perdido la comunicación con la central conmutamos el documento a local
-                if (ex.ExceptionType == DataServiceExceptionType.Timeout && isOnLine != false)
+                if (ex.ExceptionType == DataServiceExceptionType.ConnectionNotAvailable && isOnLine != false)
                 {
                     // The retry runs with isOnLine false, so a second timeout can't lead here
                     // again.
@@ -264,7 +264,7 @@ namespace DrabeDex
             catch (DataServiceException ex)
             {
                 // Si se ha perdido la comunicación con la central conmutamos el documento a local
-                if (ex.ExceptionType == DataServiceExceptionType.Timeout && isOnLine != false)
+                if (ex.ExceptionType == DataServiceExceptionType.ConnectionNotAvailable && isOnLine != false)
                 {
                     SendDocumentMessage(DocumentMessageType.ConnectionOffLine, "");
                     // The retry is offline and not in the server, so it can't recurse again. This
@@ -371,7 +371,7 @@ namespace DrabeDex
             catch (DataServiceException ex)
             {
                 // On any failure the current document is left in place.
-                if (ex.ExceptionType == DataServiceExceptionType.Timeout)
+                if (ex.ExceptionType == DataServiceExceptionType.ConnectionNotAvailable)
                 {
                     SendDocumentMessage(DocumentMessageType.ConnectionOffLine, "");
                     return false;

@@ -31,7 +31,7 @@ namespace DrabeDex
             get { return DataContext as MainController; }
         }
 
-        public bool IsVisible 
+        public new bool IsVisible 
         {
             get { return Panel.IsVisible; }
         }

@@ -1,10 +1,7 @@
 using EPELSA;
-using EPELSA.Peripherals.Scales;
-using Scale;
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using EPELSA.Properties;
 
 namespace DrabeDex
 {

@@ -6,7 +6,6 @@ using System.Drawing.Printing;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using PelbeRenPrintService;
 using System.IO;
 using EPELSA;
 
@@ -162,7 +161,7 @@ namespace DrabeDex
 
                 ExeConfigurationFileMap configFile = new ExeConfigurationFileMap() { ExeConfigFilename = filePath };
 
-                Configuration config = ConfigurationManager.OpenMappedExeConfiguration(configFile, ConfigurationUserLevel.None);
+                System.Configuration.Configuration config = ConfigurationManager.OpenMappedExeConfiguration(configFile, ConfigurationUserLevel.None);
 
                 if (config.ConnectionStrings.ConnectionStrings["LocalConnection"] != null)
                 {

@@ -1,4 +1,3 @@
-using Extensions;
 using Informes;
 using System;
 using System.Collections.Generic;

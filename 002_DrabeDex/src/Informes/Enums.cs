@@ -3,7 +3,9 @@ namespace Informes
     public enum TipoCodigoBarras
     {
         EAN13,
-        CODE39
+        CODE39,
+        CODE128,
+        NONE
     }
 
     public enum enumEstadoPuerto

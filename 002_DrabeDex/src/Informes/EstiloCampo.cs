@@ -25,18 +25,6 @@ namespace Informes
                 SetFormatoVisualizacion(estilo);
         }
 
-        public enum enumEstiloCampo
-        {
-            Titulo,
-            Subtitulo,
-            Grande,
-            Normal,
-            Resaltado,
-            Subrayado,
-            Pequeno,
-            PequenoResaltado
-        }
-
         public FontFamily FontFamily { get; set; }
 
         public FontWeight FontWeight { get; set; }

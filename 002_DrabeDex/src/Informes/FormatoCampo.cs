@@ -12,7 +12,6 @@ using System.Windows.Media;
 using System.Windows.Data;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using DrabeDex; 
 
 #endregion
 
@@ -98,7 +97,7 @@ namespace Informes
         /// text is bound as a constant; empty text leaves the property untouched. On other elements
         /// the value is set directly, through the converter when one is given.
         /// </summary>
-        internal void SetBinding(DependencyObject element, DependencyProperty dp,string pathValue,object converter) 
+        internal void SetBinding(DependencyObject element, DependencyProperty dp,string pathValue,object converter = null) 
         {
             HelperReflexion reflexion = new HelperReflexion();
 

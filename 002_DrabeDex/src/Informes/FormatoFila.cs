@@ -33,7 +33,7 @@ namespace Informes
             Inicializar(new List<FormatoCampo>());
         }
 
-        public FormatoFila(IEnumerable<FormatoCampo> campos, object dataContext)
+        public FormatoFila(IEnumerable<FormatoCampo> campos, object dataContext = null)
         {
             Inicializar(campos);
             this.DataContext = dataContext;

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Windows.Media.Imaging;
-using DrabeDex;
 
 namespace Informes
 {

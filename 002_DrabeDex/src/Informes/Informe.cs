@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Data.SqlTypes;
-using EPELSA;
 using System.Windows.Media.Animation;
-using Informes.Helper;
 
 
 namespace Informes

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 
 namespace Informes
 {
-    using DrabeDex;
     using System.Windows.Input;
 
     public partial class VisualizadorInforme : UserControl, IScrollControl, IVisualizadorInforme

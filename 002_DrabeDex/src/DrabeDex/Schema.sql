@@ -10,5 +10,4 @@ CREATE TABLE ScaleTransaction (
     Tare DECIMAL(18,3) NOT NULL,
     Import DECIMAL(18,3) NOT NULL,
     IsReturn BIT NOT NULL
-)
-GO
+);

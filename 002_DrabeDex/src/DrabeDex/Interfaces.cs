@@ -257,4 +257,19 @@ namespace DrabeDex
         bool IsSelected { get; set; }
         event EventHandler<SelectedChangedEventArgs> SelectedChanged;
     }
+
+    public interface ISplash
+    {
+        FirmwareInfo FirmwareInfo { get; }
+        void ShowTestResult(FirmwareInfo firmwareInfo, string message);
+        event EventHandler OnClose;
+    }
+
+    public interface ISystemTest
+    {
+        bool IsCorrectChecksum { get; }
+        bool IsCorrectVersion { get; }
+        void ExecuteTests();
+        event EventHandler OnSystemTestFinished;
+    }
 }

@@ -720,7 +720,7 @@ namespace DrabeDex
         {
             string serverName = (string)state;
             ModelTestConexionSQL modelTestConexion = new ModelTestConexionSQL();
-            TipoErrorSQL result = modelTestConexion.TestServerConnection(serverName, "pos_login", "<db-password>");
+            TipoErrorSQL result = modelTestConexion.TestServerConnection(serverName, ConfigurationManager.AppSettings["ScaleUser"], ConfigurationManager.AppSettings["ScalePassword"]);
             if (result != TipoErrorSQL.SinError)
             {
                 switch (result)

@@ -1,5 +1,4 @@
-// Stand-in for the scale maker's SDK: the program's settings, kept in Configuration.xml in the
-// program's folder.
+// Stand-in for the scale maker's SDK: the program's settings (Configuration.xml beside the program).
 using System;
 using System.Configuration;
 using System.Data.SqlClient;

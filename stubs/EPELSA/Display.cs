@@ -1,5 +1,4 @@
-// Stand-in for the scale maker's SDK: the on-screen copy of the scale's display (weight, price,
-// total and description), fed by the scale's Refresh event.
+// Stand-in for the scale maker's SDK: the on-screen copy of the scale's display.
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -8,6 +7,10 @@ using System.Windows.Media;
 
 namespace EPELSA
 {
+    /// <summary>
+    /// Weight (or units), price, total, description and tare as the scale's Refresh event reports
+    /// them. A click on a part raises DisplayClick with that part.
+    /// </summary>
     public class Display : UserControl
     {
         private static readonly string[] Capacities =

@@ -1,10 +1,13 @@
-// Stand-in for the scale maker's SDK: the physical scale's serial driver. No scale can be attached
-// here, so it reports itself disconnected and every command fails with a communication error.
+// Stand-in for the scale maker's SDK: the serial scale's driver, with no scale attached.
 using System;
 using System.Windows.Threading;
 
 namespace EPELSA
 {
+    /// <summary>
+    /// No scale can be attached here: it reports itself disconnected and every command fails with
+    /// a communication error.
+    /// </summary>
     public class Scale : IScale
     {
         /// <summary>Milliseconds a reset takes.</summary>

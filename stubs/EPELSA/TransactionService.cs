@@ -1,11 +1,13 @@
-// Stand-in for the scale maker's SDK: its store of the scale's transactions, the ScaleTransaction
-// table of the local database (Schema.sql), reached through Configuration.GetLocalConnection.
+// Stand-in for the scale maker's SDK: the scale's transactions in the local database (Schema.sql).
 using System;
 using System.Data;
 using System.Data.SqlClient;
 
 namespace EPELSA
 {
+    /// <summary>
+    /// The ScaleTransaction table of the database that Configuration.GetLocalConnection names.
+    /// </summary>
     public class TransactionService
     {
         private readonly string connectionString;

@@ -1,4 +1,5 @@
 using DRADEVO.Base;
+using DRADEVO.DataService;
 using DRADEVO.Modules.Licencia;
 
 namespace PelbeRenScale
@@ -24,7 +25,7 @@ namespace PelbeRenScale
 
         public void RegisterServices()
         {
-
+            Container.Instance.RegisterType<IDataServiceSeguridad>(typeof(DataServiceSeguridad));
         }
 
         public void RegisterViews()

@@ -1,0 +1,10 @@
+namespace DRADEVO.DataService
+{
+    public interface IDataServicePlantillasTiquet
+    {
+    }
+
+    public class DataServicePlantillasTiquet : IDataServicePlantillasTiquet
+    {
+    }
+}

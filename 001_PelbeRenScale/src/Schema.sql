@@ -1,0 +1,20 @@
+CREATE TABLE Empresa (
+    IdEmpresa INT IDENTITY(1,1) PRIMARY KEY,
+    Nombre NVARCHAR(100) NOT NULL,
+    Cif NVARCHAR(20) NOT NULL
+);
+
+CREATE TABLE Terminal (
+    IdTerminal INT IDENTITY(1,1) PRIMARY KEY,
+    Nombre NVARCHAR(50) NOT NULL
+);
+
+CREATE TABLE Usuario (
+    IdUsuario INT IDENTITY(1,1) PRIMARY KEY,
+    Nombre NVARCHAR(50) NOT NULL,
+    Password NVARCHAR(50) NOT NULL
+);
+
+CREATE TABLE Licencia (
+    Clave NVARCHAR(100) NOT NULL
+);

@@ -148,7 +148,7 @@ namespace DrabeDex
                                                        this.data.WeightAmount.ToString(mascaraPeso) + " " +
                                                        this.CurrencyInitials));
                 retorno.Add((object)new DataGrandTotal("W trans (neg)",
-                                                       this.data.NoWeightNegativesTransactions.ToString()));
+                                                       this.data.WeightNegativesTransactions.ToString()));
 
                 retorno.Add((object)new DataGrandTotal("W amount (neg)",
                                                        this.data.WeightNegativesAmount.ToString(mascaraPeso) + " " + this.CurrencyInitials));
@@ -160,14 +160,14 @@ namespace DrabeDex
                 // groups.
                 retorno.Add((object)new DataGrandTotal("", ""));
                 retorno.Add((object)new DataGrandTotal("NW trans",
-                                                       this.data.NoWeightNegativesTransactions.ToString()));
+                                                       this.data.NoWeightTransactions.ToString()));
                 retorno.Add((object)new DataGrandTotal("NW amount",
                                                        this.data.NoWeightAmount.ToString(mascaraPeso) + " " +
                                                        this.CurrencyInitials));
                 retorno.Add((object)new DataGrandTotal("NW trans (neg)",
                                                        this.data.NoWeightNegativesTransactions.ToString()));
                 retorno.Add((object)new DataGrandTotal("NW amount(neg)",
-                                                       this.data.NoWeightNegativesTransactions.ToString(
+                                                       this.data.NoWeightNegativesAmount.ToString(
                                                            mascaraPeso) + " " + this.CurrencyInitials));
                 retorno.Add((object)new DataGrandTotal("Units", this.data.Units.ToString()));
                 retorno.Add((object)new DataGrandTotal("Neg units", this.data.UnitsNegatives.ToString()));

@@ -112,6 +112,7 @@ namespace DrabeDex
         bool IsOnLine { get; }
         Document LoadDocument(Seller seller);
         void ClearDocument();
+        void DeleteSale(DocumentLine line);
         void DoSale(Seller seller);
         void DoLabel(Seller seller);
         bool DoTotal();

@@ -45,6 +45,7 @@ namespace DrabeDex
         /// </summary>
         long ticksDocumentVisible;
         DispatcherTimer timer;
+        DocumentLine selectedLine;
 
         public RegionSale()
         {
@@ -72,6 +73,11 @@ namespace DrabeDex
 
             // Completamos y visualizamos la caja
             btTotal.Click += new RoutedEventHandler(btTotal_Click);
+
+            // A line of the shown ticket offers to delete its sale
+            documentViewer.OnLineSelected += new EventHandler<ItemSelectedEventArgs>(documentViewer_OnLineSelected);
+            ListBoxBorrado.ItemsSource = new DeleteCommands();
+            ListBoxBorrado.ItemSelelected += new ItemSelectedEventHandler(ListBoxBorrado_ItemSelelected);
 
             // Inicializamos las banderas de edición
             editType = EditType.None;
@@ -128,6 +134,7 @@ namespace DrabeDex
                     ticksDocumentVisible = 0;
                     Controller.ModelSale.ClearDocument();
                     ShowDocument(null);
+                    PopupBorrado.Hide();
                 }
             }
         }
@@ -211,6 +218,41 @@ namespace DrabeDex
                 ticksDocumentVisible = DateTime.Now.Ticks;
             else
                 ticksDocumentVisible = 0;
+        }
+
+        /// <summary>
+        /// The ticket stays on display while the delete choice is open.
+        /// </summary>
+        void documentViewer_OnLineSelected(object sender, ItemSelectedEventArgs e)
+        {
+            selectedLine = e.Value as DocumentLine;
+            if (selectedLine != null)
+            {
+                ticksDocumentVisible = DateTime.Now.Ticks;
+                PopupBorrado.Show();
+            }
+        }
+
+        /// <summary>
+        /// Delete removes the line's sale from the scale's transactions; Cancel only closes.
+        /// </summary>
+        void ListBoxBorrado_ItemSelelected(object sender, ItemSelectedEventArgs e)
+        {
+            PopupBorrado.Hide();
+            documentViewer.UnSellectAll();
+            Comando comando = e.Value as Comando;
+            if (comando != null && comando.Id == DeleteCommands.CMD_DELETE && selectedLine != null)
+            {
+                try
+                {
+                    Controller.ModelSale.DeleteSale(selectedLine);
+                }
+                catch (Exception ex)
+                {
+                    Controller.ShowMessagePopup(ex.Message);
+                }
+            }
+            selectedLine = null;
         }
 
         void Controller_SaleFinished(object sender, SaleFinishedEventArgs e)

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using DrabeDex;
-using PelbeRenScale;
 
 namespace DRADEVO.Modules.ConsultaVentas
 {
@@ -32,7 +31,7 @@ namespace DRADEVO.Modules.ConsultaVentas
 
         public void Mostrar()
         {
-            MainWindow.ShowView(this);
+            PelbeRenScale.MainWindow.ShowView(this);
         }
 
         public void MostrarDocumentos(List<Document> documentos)

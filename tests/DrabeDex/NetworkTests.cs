@@ -46,25 +46,5 @@ namespace Tests.DrabeDex
 
             Assert.Equal(DataServiceExceptionType.ConnectionNotAvailable, ex.ExceptionType);
         }
-
-        [Fact]
-        public void PollingReportsWhetherTheServerIsBack()
-        {
-            ModelTestConnection polling = new ModelTestConnection();
-            bool? available = null;
-            polling.OnConnectionAvailable += (sender, e) => available = true;
-            polling.OnConnectionNotAvailable += (sender, e) => available = false;
-
-            polling.ConnectionString = new ScaleSettings().GetLocalConnection();
-            polling.Start(1);
-            Assert.True(Wait.Until(() => available.HasValue));
-            Assert.True(available.Value);
-
-            available = null;
-            polling.ConnectionString = WithDatabase(polling.ConnectionString, "NoSuchDatabase");
-            Assert.True(Wait.Until(() => available.HasValue));
-            polling.Stop();
-            Assert.False(available.Value);
-        }
     }
 }

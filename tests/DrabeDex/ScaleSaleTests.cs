@@ -8,8 +8,8 @@ namespace Tests.DrabeDex
     /// <summary>
     /// The sale as ModelSale drives the project's simulated scale: the item is set, the scale sells
     /// it for the seller and stores the transaction (EPELSA's TransactionService, local database),
-    /// whose line then goes to the seller's document. Needs the SQL stand-in that tests/run.sh
-    /// starts.
+    /// whose line ModelDocument builds for the seller's document. Needs the SQL stand-in that
+    /// tests/run.sh starts.
     /// </summary>
     [Collection("Configuration.xml")]
     public class ScaleSaleTests
@@ -51,6 +51,14 @@ namespace Tests.DrabeDex
             Assert.Equal(5.35M, transaction.Import);
             // The item is not fixed, so the scale is ready for the next sale.
             Assert.False(scale.CurrentItem.IsAssigned);
+
+            // The line the seller's document receives (ModelSale's completion handler).
+            DocumentLine line = new ModelDocument(scale).BuildDocumentLine("Banana", transaction);
+            Assert.True(line.IsWeight);
+            Assert.Equal(2.324M, line.Units);
+            Assert.Equal(2.30M, line.Price);
+            Assert.Equal(5.35M, line.Import);
+            Assert.Equal(transaction.IdTransaction, line.IdTransaction);
             new TransactionService().DeleteTransaction(transaction.IdTransaction);
         }
 
@@ -65,6 +73,9 @@ namespace Tests.DrabeDex
             Assert.Equal(3M, transaction.Units);
             Assert.Equal(0M, transaction.Weight);
             Assert.Equal(6.00M, transaction.Import);
+            DocumentLine line = new ModelDocument(scale).BuildDocumentLine("Coffee", transaction);
+            Assert.False(line.IsWeight);
+            Assert.Equal(3M, line.Units);
             new TransactionService().DeleteTransaction(transaction.IdTransaction);
         }
 

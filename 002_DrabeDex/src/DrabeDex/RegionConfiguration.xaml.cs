@@ -57,6 +57,8 @@ namespace DrabeDex
             if (result.Ok)
             {
                 Controller.Configuration.MaxMonthsTransactions = regionRemoveGrandTotal.MaxMonthsTransactions;
+                // Saved before InitializeDisplay reloads the configuration, as Cancel does.
+                Controller.Configuration.Save();
                 Teclado.InicialesMonedaPpal = regionScaleConfig.ConfigVisualization.CurrencyInitials;
                 // Decimal point and currency are set before InitializeDisplay so the rebuilt
                 // display uses them. The minimum weight is recomputed afterwards from the updated

@@ -1,4 +1,5 @@
 using System;
+using DrabeDex;
 using EPELSA;
 using Xunit;
 
@@ -7,19 +8,13 @@ namespace Tests.EPELSA
     public class GrandTotalTests
     {
         /// <summary>
-        /// The grand-total text as the scale sends it (the project's simulated scale sends this
-        /// one); amounts come in cents with two decimals.
+        /// The grand-total report's figures, as the project's simulated scale sends them: its
+        /// "key: value;" text, amounts in cents with the scale's two decimals.
         /// </summary>
         [Fact]
-        public void ScaleGrandTotalTextGivesTheReportTotals()
+        public void ScaleGrandTotalGivesTheReportTotals()
         {
-            const string data = ":+We_Tra.: 34;+NW_Tra.: 28;-We_Tra.: 2;-NW_Tra.: 3;+We_Amnt.: 12998;" +
-                "+NW_Amnt.: 32112;-We_Amnt.: 987;-NW_Amnt.: 1288;" +
-                "+Mass: 15002;-Mass: 2000;+Units: 46;-Units: 3;" +
-                "Start_Date:12/01/10_:11:35:01;End_Date:13/02/10_:23:05:54;";
-            GrandTotalResult total = new GrandTotalResult();
-
-            total.ParseDataGrandTotal(data, 2);
+            GrandTotalResult total = new MockScale().GetGrandTotal();
 
             Assert.True(total.Ok);
             Assert.Equal(34, total.WeightTransactions);

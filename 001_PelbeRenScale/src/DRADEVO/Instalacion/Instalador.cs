@@ -23,7 +23,7 @@ namespace DRADEVO.Modules.Instalacion
         {
             if (this.dataServiceEmpresa.IsSistemaInstalado() == false)
             {
-                this.dataServiceEmpresa.CrearEsquema(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Schema.sql")));
+                this.dataServiceEmpresa.CrearEsquema(File.ReadAllText(Path.Combine(Path.GetDirectoryName(typeof(Instalador).Assembly.Location), "Schema.sql")));
             }
 
             this.dataServiceEmpresa.GuardarEmpresa(nombreEmpresa, cif);

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Threading;
 using EPELSA;
 using Informes;
 
@@ -65,8 +67,9 @@ namespace DrabeDex
                         ShowReport(null);
                     }
                     this.Visibility = isRegionVisible ? Visibility.Visible : Visibility.Collapsed;
+                    // Focused once the region just made visible has been laid out.
                     if (isRegionVisible)
-                        tBoxNumber.Focus();
+                        Dispatcher.BeginInvoke(DispatcherPriority.SystemIdle, new Action(() => Keyboard.Focus(tBoxNumber)));
                 }
             }
         }

@@ -11,21 +11,27 @@ class Session(Server server, Stream net)
     string db, loginDb;
     SqliteConnection conn;
     long tran;
-    bool init;
+    bool init, mars, marsAsked;
+
+    /// <summary>With MARS, each SMP session: the request being received, last sequence received, last sent.</summary>
+    readonly Dictionary<ushort, (MemoryStream Data, uint Received, uint Sent)> smp = new();
 
     public void Run()
     {
         try
         {
-            while (Tds.Read(net) is var (type, status, data))
+            while (Next() is var (sid, type, status, data))
             {
                 var t = new Tokens();
                 int size = packetSize;
                 if ((status & 0x08) != 0) Reset();
                 switch (type)
                 {
-                    case 0x12: Tds.Send(net, 0x04, Tds.PreloginReply(), packetSize); continue;
-                    case 0x10: if (!Login(data, t, ref size)) { Tds.Send(net, 0x04, t.ToArray(), packetSize); return; } break;
+                    case 0x12:
+                        marsAsked = Tds.WantsMars(data);
+                        Send(0, Tds.PreloginReply(marsAsked));
+                        continue;
+                    case 0x10: if (!Login(data, t, ref size)) { Send(sid, t.ToArray()); return; } break;
                     case 0x01:
                         {
                             var r = new Rd(data);
@@ -38,8 +44,10 @@ class Session(Server server, Stream net)
                     case 0x06: t.Done(0xFD, 0x20, 0, 0); break;
                     default: return;
                 }
-                Tds.Send(net, 0x04, t.ToArray(), packetSize);
+                Send(sid, t.ToArray());
                 packetSize = size;
+                // The client frames everything after the login in SMP when MARS is on.
+                mars |= type == 0x10 && marsAsked;
             }
         }
         catch (IOException) { }
@@ -48,6 +56,58 @@ class Session(Server server, Stream net)
             conn?.Dispose();
             net.Dispose();
         }
+    }
+
+    /// <summary>The next whole request and the MARS session it came on (0 without MARS).</summary>
+    (ushort, byte, byte, byte[])? Next()
+    {
+        if (!mars) return Tds.Read(net) is var (type, status, data) ? (0, type, status, data) : null;
+        var h = new byte[16];
+        while (Tds.Fill(net, h))
+        {
+            ushort sid = BitConverter.ToUInt16(h, 2);
+            var body = new byte[BitConverter.ToInt32(h, 4) - 16];
+            if (!Tds.Fill(net, body)) break;
+            if (h[1] == 0x01) smp[sid] = (new MemoryStream(), 0, 0);
+            if (h[1] == 0x04) smp.Remove(sid);
+            if (h[1] != 0x08) continue;
+            var s = smp[sid];
+            smp[sid] = s with { Received = BitConverter.ToUInt32(h, 8) };
+            s.Data.Write(body, 8, body.Length - 8);
+            if ((body[1] & 1) == 0)
+            {
+                // More packets of this request follow: widen the window they may use.
+                Smp(sid, 0x02, Array.Empty<byte>());
+                continue;
+            }
+            var data = s.Data.ToArray();
+            s.Data.SetLength(0);
+            return (sid, body[0], body[1], data);
+        }
+        return null;
+    }
+
+    void Send(ushort sid, byte[] data)
+    {
+        foreach (var p in Tds.Packets(0x04, data, packetSize))
+            if (mars && smp.ContainsKey(sid)) Smp(sid, 0x08, p); else net.Write(p);
+        net.Flush();
+    }
+
+    /// <summary>An SMP packet: DATA with one TDS packet, or an ACK; the window lets the client send 16 more.</summary>
+    void Smp(ushort sid, byte flags, byte[] packet)
+    {
+        var s = smp[sid];
+        if (flags == 0x08) smp[sid] = s = s with { Sent = s.Sent + 1 };
+        var h = new byte[16];
+        h[0] = 0x53;
+        h[1] = flags;
+        BitConverter.GetBytes(sid).CopyTo(h, 2);
+        BitConverter.GetBytes(16 + packet.Length).CopyTo(h, 4);
+        BitConverter.GetBytes(s.Sent).CopyTo(h, 8);
+        BitConverter.GetBytes(s.Received + 16).CopyTo(h, 12);
+        net.Write(h);
+        net.Write(packet);
     }
 
     /// <summary>Runs a schema script (batches separated by GO) at start, creating tables only where missing.</summary>
@@ -128,8 +188,10 @@ class Session(Server server, Stream net)
             while (r.P < d.Length)
             {
                 string name = r.BStr();
-                r.U8();
+                bool absent = (r.U8() & 0x02) != 0;
                 ps.Add((name, r.Value()));
+                if (absent && ps.Count > 2)
+                    throw new SqlError(8178, $"The parameterized query '({ps[1].Value})' expects the parameter '{name}', which was not supplied.");
             }
             if (!proc.Equals("sp_executesql", StringComparison.OrdinalIgnoreCase) || ps.Count == 0 || ps[0].Value is not string)
                 throw new SqlError(2812, $"Could not find stored procedure '{proc}'.");

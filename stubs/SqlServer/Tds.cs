@@ -36,32 +36,45 @@ static class Tds
         }
     }
 
-    static bool Fill(Stream s, byte[] b)
+    public static bool Fill(Stream s, byte[] b)
     {
         for (int n = 0, r; n < b.Length; n += r)
             if ((r = s.Read(b, n, b.Length - n)) == 0) return false;
         return true;
     }
 
-    public static void Send(Stream s, byte type, byte[] data, int packetSize)
+    /// <summary>The message cut into packets of at most packetSize bytes, headers included.</summary>
+    public static IEnumerable<byte[]> Packets(byte type, byte[] data, int packetSize)
     {
-        int chunk = packetSize - 8, id = 1, at = 0;
+        int id = 1, at = 0;
         do
         {
-            int n = Math.Min(chunk, data.Length - at);
-            bool last = at + n == data.Length;
-            s.Write(new byte[] { type, (byte)(last ? 1 : 0), (byte)((n + 8) >> 8), (byte)(n + 8), 0, 0, (byte)id++, 0 });
-            s.Write(data, at, n);
+            int n = Math.Min(packetSize - 8, data.Length - at);
+            var p = new byte[n + 8];
+            p[0] = type;
+            p[1] = (byte)(at + n == data.Length ? 1 : 0);
+            p[2] = (byte)((n + 8) >> 8);
+            p[3] = (byte)(n + 8);
+            p[6] = (byte)id++;
+            Array.Copy(data, at, p, 8, n);
             at += n;
+            yield return p;
         } while (at < data.Length);
-        s.Flush();
     }
 
-    /// <summary>Version 15.0, no encryption (ENCRYPT_NOT_SUP), no instance, no MARS.</summary>
-    public static byte[] PreloginReply() => new byte[]
+    /// <summary>MARS (option 4) as the client asks for it in its PRELOGIN.</summary>
+    public static bool WantsMars(byte[] d)
+    {
+        for (int i = 0; d[i] != 0xFF; i += 5)
+            if (d[i] == 4) return d[d[i + 1] << 8 | d[i + 2]] == 1;
+        return false;
+    }
+
+    /// <summary>Version 15.0, no encryption (ENCRYPT_NOT_SUP), no instance, MARS as asked.</summary>
+    public static byte[] PreloginReply(bool mars) => new byte[]
     {
         0, 0, 21, 0, 6, 1, 0, 27, 0, 1, 2, 0, 28, 0, 1, 4, 0, 29, 0, 1, 0xFF,
-        15, 0, 0x07, 0xD0, 0, 0, 2, 0, 0
+        15, 0, 0x07, 0xD0, 0, 0, 2, 0, (byte)(mars ? 1 : 0)
     };
 
     public static int DecLen(byte prec) => prec <= 9 ? 5 : prec <= 19 ? 9 : prec <= 28 ? 13 : 17;

@@ -50,7 +50,11 @@ class Session(Server server, Stream net)
                 mars |= type == 0x10 && marsAsked;
             }
         }
-        catch (IOException) { }
+        catch (Exception e)
+        {
+            // A client that goes away or sends what this stand-in can't read loses its connection only.
+            if (e is not IOException) Console.Error.WriteLine(e);
+        }
         finally
         {
             conn?.Dispose();

@@ -2,6 +2,7 @@ using System;
 using System.Text;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 using System.Windows.Media;
 using System.Windows.Threading;
 using EPELSA;
@@ -59,8 +60,9 @@ namespace DrabeDex
 
             if (hostPanel != null && !hostPanel.Children.Contains(this))
             {
-                Width = hostPanel.ActualWidth;
-                Height = hostPanel.ActualHeight;
+                // Bound, because at start-up the canvas may not be measured yet.
+                SetBinding(WidthProperty, new Binding("ActualWidth") { Source = hostPanel });
+                SetBinding(HeightProperty, new Binding("ActualHeight") { Source = hostPanel });
                 // Added after the logo panel with the same ZIndex, so the splash is drawn above it.
                 Panel.SetZIndex(this, Int32.MaxValue);
                 hostPanel.Children.Add(this);

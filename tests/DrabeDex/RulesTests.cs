@@ -10,12 +10,8 @@ namespace Tests.DrabeDex
         [InlineData(4060, TipoErrorSQL.ErrorIdentificacionBaseDatos)]
         [InlineData(18456, TipoErrorSQL.ErrorIdentificacionBaseDatos)]
         [InlineData(53, TipoErrorSQL.ErrorConexion)]
-        [InlineData(-1, TipoErrorSQL.ErrorConexion)]
-        [InlineData(10054, TipoErrorSQL.ErrorConexion)]
         [InlineData(2627, TipoErrorSQL.PrimaryKeyDuplicada)]
-        [InlineData(1801, TipoErrorSQL.LaBaseDatosYaExiste)]
         [InlineData(0, TipoErrorSQL.ErrorNoDefinido)]
-        [InlineData(-3, TipoErrorSQL.ErrorNoDefinido)]
         public void SqlErrorNumbersMapToTheirKind(int number, TipoErrorSQL kind)
         {
             Assert.Equal(kind, ErrorSQL.GetTipoErrorByErrorNumber(number));

@@ -1,4 +1,3 @@
-using System;
 using System.Data;
 using System.Data.SqlClient;
 using System.IO;
@@ -7,21 +6,20 @@ using DRADEVO.Base;
 namespace Tests.PelbeRenScale
 {
     /// <summary>
-    /// A new database on the SQL stand-in that tests/run.sh starts, with the shipped schemas of
-    /// both programs; it stands for a terminal's (or the back-office's) local database.
+    /// A new database on the SQL stand-in (TestDatabase) with the shipped schemas of both
+    /// programs, on a MARS connection as RegionNetwork writes it: a terminal's or the
+    /// back-office's local database.
     /// </summary>
     internal class BaseDatosPrueba : ILocalConnectionFactory
     {
-        private const string Servidor = "Data Source=127.0.0.1,14330;User ID=sa;Password=ScalePos.2026;Connect Timeout=5;MultipleActiveResultSets=True";
-
         public BaseDatosPrueba()
         {
-            string nombre = "Prueba" + Guid.NewGuid().ToString("N");
+            SqlConnectionStringBuilder builder = new SqlConnectionStringBuilder(new TestDatabase("Prueba").GetConnection().ConnectionString);
+            builder.MultipleActiveResultSets = true;
+            this.ConnectionString = builder.ConnectionString;
 
-            Ejecutar(Servidor + ";Initial Catalog=master", "CREATE DATABASE [" + nombre + "]");
-            this.ConnectionString = Servidor + ";Initial Catalog=" + nombre;
-            Ejecutar(this.ConnectionString, File.ReadAllText(Raiz("002_DrabeDex/src/DrabeDex/Schema.sql")));
-            Ejecutar(this.ConnectionString, File.ReadAllText(Raiz("001_PelbeRenScale/src/Schema.sql")));
+            Consultar(File.ReadAllText(Raiz("002_DrabeDex/src/DrabeDex/Schema.sql")));
+            Consultar(File.ReadAllText(Raiz("001_PelbeRenScale/src/Schema.sql")));
         }
 
         public string ConnectionString { get; private set; }
@@ -42,15 +40,6 @@ namespace Tests.PelbeRenScale
                     command.Parameters.AddWithValue((string)parametros[i], parametros[i + 1]);
                 }
                 return command.ExecuteScalar();
-            }
-        }
-
-        private static void Ejecutar(string connectionString, string sql)
-        {
-            using (SqlConnection connection = new SqlConnection(connectionString))
-            {
-                connection.Open();
-                new SqlCommand(sql, connection).ExecuteNonQuery();
             }
         }
 

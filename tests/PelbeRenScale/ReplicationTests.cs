@@ -68,7 +68,11 @@ namespace Tests.PelbeRenScale
                 Thread.Sleep(1000);
                 Assert.Equal(0, Contar(terminal, "DocumentoReplicado"));
 
-                ReplicationServer.Instance.Open(direccion, backOffice);
+                // Mono's ServiceHost.Open leaves an ambient transaction on the thread that opens
+                // it, which this thread's later connections would join: it opens on its own thread.
+                Thread apertura = new Thread(() => ReplicationServer.Instance.Open(direccion, backOffice));
+                apertura.Start();
+                apertura.Join();
                 Assert.True(Esperar(() => Contar(terminal, "DocumentoReplicado") == 1));
 
                 // A document closed later goes in a later round; the one sent is not sent again.

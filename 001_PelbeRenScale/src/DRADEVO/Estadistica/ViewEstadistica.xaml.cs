@@ -38,13 +38,13 @@ namespace DRADEVO.Modules.Estadistica
         }
 
         /// <summary>
-        /// The totals are shown with the scale program's grand-total report, in the current
-        /// culture's currency.
+        /// The totals are shown as the rows of the scale program's grand-total report, in the
+        /// current culture's currency.
         /// </summary>
         public void MostrarTotales(GrandTotalResult totales)
         {
             NumberFormatInfo formato = NumberFormatInfo.CurrentInfo;
-            this.Visualizador.Informe = new DrabeDex.GrandTotalReport(totales, formato.CurrencyDecimalDigits, formato.CurrencySymbol);
+            this.ListaTotales.ItemsSource = new DrabeDex.GrandTotalReport.DataGrandTotalSource(totales, formato.CurrencyDecimalDigits, formato.CurrencySymbol).Data;
         }
 
         private void Consultar_Click(object sender, RoutedEventArgs e)

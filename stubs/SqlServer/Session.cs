@@ -13,8 +13,8 @@ class Session(Server server, Stream net)
     long tran;
     bool init, mars, marsAsked;
 
-    /// <summary>With MARS, each SMP session: the request being received, last sequence received, last sent.</summary>
-    readonly Dictionary<ushort, (MemoryStream Data, uint Received, uint Sent)> smp = new();
+    /// <summary>With MARS, each SMP session: the request being received and its status bits, last sequence received, last sent.</summary>
+    readonly Dictionary<ushort, (MemoryStream Data, byte Status, uint Received, uint Sent)> smp = new();
 
     public void Run()
     {
@@ -72,13 +72,14 @@ class Session(Server server, Stream net)
             ushort sid = BitConverter.ToUInt16(h, 2);
             var body = new byte[BitConverter.ToInt32(h, 4) - 16];
             if (!Tds.Fill(net, body)) break;
-            if (h[1] == 0x01) smp[sid] = (new MemoryStream(), 0, 0);
+            if (h[1] == 0x01) smp[sid] = (new MemoryStream(), 0, 0, 0);
             if (h[1] == 0x04) smp.Remove(sid);
             if (h[1] != 0x08) continue;
             var s = smp[sid];
-            smp[sid] = s with { Received = BitConverter.ToUInt32(h, 8) };
             s.Data.Write(body, 8, body.Length - 8);
-            if ((body[1] & 1) == 0)
+            bool last = (body[1] & 1) != 0;
+            smp[sid] = s with { Status = last ? (byte)0 : (byte)(s.Status | body[1]), Received = BitConverter.ToUInt32(h, 8) };
+            if (!last)
             {
                 // More packets of this request follow: widen the window they may use.
                 Smp(sid, 0x02, Array.Empty<byte>());
@@ -86,7 +87,7 @@ class Session(Server server, Stream net)
             }
             var data = s.Data.ToArray();
             s.Data.SetLength(0);
-            return (sid, body[0], body[1], data);
+            return (sid, body[0], (byte)(s.Status | body[1]), data);
         }
         return null;
     }

@@ -26,13 +26,15 @@ static class Tds
     {
         var data = new MemoryStream();
         var h = new byte[8];
+        byte status = 0;
         while (true)
         {
             if (!Fill(s, h)) return null;
             var body = new byte[(h[2] << 8 | h[3]) - 8];
             if (!Fill(s, body)) return null;
             data.Write(body);
-            if ((h[1] & 1) != 0) return (h[0], h[1], data.ToArray());
+            status |= h[1];
+            if ((h[1] & 1) != 0) return (h[0], status, data.ToArray());
         }
     }
 

@@ -133,8 +133,6 @@ namespace EPELSA
             builder.UserID = ConfigurationManager.AppSettings["ScaleUser"] ?? "";
             builder.Password = ConfigurationManager.AppSettings["ScalePassword"] ?? "";
             builder.ConnectTimeout = 5;
-            // DrabeDex's DocumentService.GetDocument reads the lines while the header's reader is open.
-            builder.MultipleActiveResultSets = true;
             return builder.ConnectionString;
         }
     }

@@ -435,7 +435,7 @@ class Session(Server server, Stream net)
 
     static Col Map(string name, string decl)
     {
-        string d = decl.ToUpperInvariant();
+        string d = decl.ToUpperInvariant().Replace("\"", "");
         if (d.Contains("BIGINT")) return new Col(name, Ty.BigInt);
         if (d.Contains("SMALLINT")) return new Col(name, Ty.SmallInt);
         if (d.Contains("TINYINT")) return new Col(name, Ty.TinyInt);

@@ -145,10 +145,10 @@ namespace DrabeDex
                             // later writes back to the same one.
                             document.IsLocal = !isOnLine;
                             document.IsNew=false;
+                            // Lines are loaded on the same connection that read the header.
+                            GetDocumentLines(document, connection);
                         }
                     }
-                    // Lines are loaded on the same connection once the header's reader is closed.
-                    GetDocumentLines(document, connection);
 
                     return document;
                 }

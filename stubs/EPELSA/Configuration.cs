@@ -133,6 +133,8 @@ namespace EPELSA
             builder.UserID = ConfigurationManager.AppSettings["ScaleUser"] ?? "";
             builder.Password = ConfigurationManager.AppSettings["ScalePassword"] ?? "";
             builder.ConnectTimeout = 5;
+            // DocumentService reads a document's lines while its header is still open.
+            builder.MultipleActiveResultSets = true;
             return builder.ConnectionString;
         }
     }

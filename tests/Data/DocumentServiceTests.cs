@@ -13,7 +13,7 @@ namespace Tests.Data
     public class DocumentServiceTests
     {
         private const string Connection =
-            "Data Source=127.0.0.1,14330;Initial Catalog=ScalePos;User ID=sa;Password=ScalePos.2026;Connect Timeout=5";
+            "Data Source=127.0.0.1,14330;Initial Catalog=ScalePos;User ID=sa;Password=ScalePos.2026;Connect Timeout=5;MultipleActiveResultSets=True";
 
         private readonly DocumentService service = new DocumentService
         {

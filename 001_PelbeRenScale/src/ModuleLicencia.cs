@@ -1,5 +1,4 @@
 using DRADEVO.Base;
-using DRADEVO.DataService;
 using DRADEVO.Modules.Licencia;
 
 namespace PelbeRenScale
@@ -25,7 +24,7 @@ namespace PelbeRenScale
 
         public void RegisterServices()
         {
-            Container.Instance.RegisterType<IDataServiceSeguridad>(typeof(DataServiceSeguridad));
+
         }
 
         public void RegisterViews()

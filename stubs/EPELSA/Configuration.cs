@@ -1,11 +1,14 @@
 // Stand-in for the scale maker's SDK: the program's settings (Configuration.xml beside the program).
 using System;
+using System.Collections.Generic;
+using System.ComponentModel;
 using System.Configuration;
 using System.Data.SqlClient;
 using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Xml.Linq;
 
 namespace EPELSA
@@ -30,26 +33,51 @@ namespace EPELSA
         void Save();
     }
 
-    public class Configuration : IConfiguration
+    public class Configuration : IConfiguration, INotifyPropertyChanged
     {
         public Configuration()
         {
             SetDefaults();
         }
 
-        public string Bauds { get; set; }
-        public string Port { get; set; }
-        public int Capacity { get; set; }
-        public string CurrencyInitials { get; set; }
-        public bool CurrencyInitialsBefore { get; set; }
-        public bool IsConnectedToServer { get; set; }
+        /// <summary>Raised for each setting that changes, also when Load reads it.</summary>
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        public string Bauds { get { return Get<string>(); } set { Set(value); } }
+        public string Port { get { return Get<string>(); } set { Set(value); } }
+        public int Capacity { get { return Get<int>(); } set { Set(value); } }
+        public string CurrencyInitials { get { return Get<string>(); } set { Set(value); } }
+        public bool CurrencyInitialsBefore { get { return Get<bool>(); } set { Set(value); } }
+        public bool IsConnectedToServer { get { return Get<bool>(); } set { Set(value); } }
         /// <summary>SQL Server data source of this terminal's database.</summary>
-        public string LocalServer { get; set; }
+        public string LocalServer { get { return Get<string>(); } set { Set(value); } }
         /// <summary>SQL Server data source of the shared server; empty when there is none.</summary>
-        public string NetworkServer { get; set; }
-        public int MaxMonthsTransactions { get; set; }
-        public string PackingPrinter { get; set; }
-        public string ReceiptPrinter { get; set; }
+        public string NetworkServer { get { return Get<string>(); } set { Set(value); } }
+        public int MaxMonthsTransactions { get { return Get<int>(); } set { Set(value); } }
+        public string PackingPrinter { get { return Get<string>(); } set { Set(value); } }
+        public string ReceiptPrinter { get { return Get<string>(); } set { Set(value); } }
+
+        private readonly Dictionary<string, object> values = new Dictionary<string, object>();
+
+        private T Get<T>([CallerMemberName] string name = null)
+        {
+            object value;
+            return values.TryGetValue(name, out value) ? (T)value : default(T);
+        }
+
+        private void Set(object value, [CallerMemberName] string name = null)
+        {
+            object old;
+            if (values.TryGetValue(name, out old) && Equals(old, value))
+            {
+                return;
+            }
+            values[name] = value;
+            if (PropertyChanged != null)
+            {
+                PropertyChanged(this, new PropertyChangedEventArgs(name));
+            }
+        }
 
         private static string FileName
         {

@@ -636,7 +636,7 @@ namespace DrabeDex
             // Selecting one part does not clear the others; only None clears all three.
             switch (part)
             {
-                case DisplayPart.Total:
+                case DisplayPart.Price:
                     window.Display.IsPriceSelected = true;
                     break;
                 case DisplayPart.Description:

@@ -98,7 +98,6 @@ namespace DrabeDex
                    
                     break;
             }
-            RefreshConfigurationView();
         }
 
         void btLocalServer_Click(object sender, RoutedEventArgs e)
@@ -134,21 +133,6 @@ namespace DrabeDex
                     this.Controller.Configuration.LocalServer = selectedServer.NombreInstancia;
                     this.ActualizarConfiguracionServidorLocalScalePos(selectedServer.NombreInstancia);
                 }
-            }
-            RefreshConfigurationView();
-        }
-
-        /// <summary>
-        /// Configuration raises no change events, so the fields bound to it read it again after
-        /// the code changes or reloads it.
-        /// </summary>
-        void RefreshConfigurationView()
-        {
-            tbPort.GetBindingExpression(TextBlock.TextProperty).UpdateTarget();
-            tbBauds.GetBindingExpression(TextBlock.TextProperty).UpdateTarget();
-            foreach (TextBox textBox in new TextBox[] { tBoxLocalServer, tBoxNetworkServer, tBoxReceiptPrinter, tBoxPackingPrinter })
-            {
-                textBox.GetBindingExpression(TextBox.TextProperty).UpdateTarget();
             }
         }
 
@@ -345,7 +329,6 @@ namespace DrabeDex
                     break;
 
             }
-            RefreshConfigurationView();
             this.PanelComandos.Hide();
         }
 
@@ -379,7 +362,6 @@ namespace DrabeDex
 
                     if (isRegionVisible)
                     {
-                        RefreshConfigurationView();
                         // Save starts disabled. Disabling does not raise OptionsChanged.
                         this.SetBotonSaveEnabled(false);
 

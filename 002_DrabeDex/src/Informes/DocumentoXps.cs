@@ -56,6 +56,12 @@ namespace Informes
                     heightPagina += panelFila.DesiredSize.Height;
                 }
             }
+
+            // A report with no rows gives one blank page, so that printing it feeds one label.
+            if (panelPagina == null)
+            {
+                AddElemento(new StackPanel());
+            }
         }
 
         public FixedDocument FixedDocument { get; private set; }

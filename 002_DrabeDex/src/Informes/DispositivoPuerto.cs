@@ -49,7 +49,7 @@ namespace Informes
 					case enumInterfazDispositivo.Teclado:
 						return "ConectadoATeclado";
 					case enumInterfazDispositivo.WinSpool:
-						if (Name == "")
+						if (string.IsNullOrEmpty(Name))
 							return "NoConfigurado";
 						else
 							return "";

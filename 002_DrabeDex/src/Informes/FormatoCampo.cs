@@ -200,7 +200,7 @@ namespace Informes
                             {
                                 // Each value must unbox as decimal. Any failure returns the
                                 // exception message as the field text instead of throwing.
-                                totalSum = totalSum + (decimal)HelperBinding.GetBindingValue(this.Mappings.GetNombreCampo(campos[0]), o);
+                                totalSum = totalSum + (decimal)HelperBinding.GetBindingValue(this.Mappings == null ? campos[0] : this.Mappings.GetNombreCampo(campos[0]), o);
                             }
                             catch (Exception ex)
                             {
@@ -214,14 +214,15 @@ namespace Informes
                         }
                         else if (funcion== FUNCION_MEDIA)
                         {
-                            return (totalSum / (decimal)((this.DataContext as ISourceInforme).Data.Count())).ToString("0.00");
+                            // With no rows the sum is 0, and so is the average.
+                            return (totalSum / Math.Max(1, (decimal)((this.DataContext as ISourceInforme).Data.Count()))).ToString("0.00");
                         } 
                     }
                     else//Calcula la expresión
                     {
                         foreach (string c in campos)
                         {
-                            object valor= HelperBinding.GetBindingValue(this.Mappings.GetNombreCampo(c), this.DataContext);
+                            object valor= HelperBinding.GetBindingValue(this.Mappings == null ? c : this.Mappings.GetNombreCampo(c), this.DataContext);
                            
                                 // A field with a null value keeps its reference text in the
                                 // string.

@@ -193,7 +193,7 @@ namespace Informes
                         Elementos.Add(img);
                         stackPanel.Children.Add(img);
 
-                        height += Imagen.Height;
+                        height += img.Height;
                     }
                     break;
                 case enumTipoFormatoFila.Separacion:
@@ -282,9 +282,9 @@ namespace Informes
                             gridStackPanelSubTotal[j].Children.Add(txtBlock);
 
                             double cKKRow = new EstiloCampo(c_0.Body.Estilo, isParaImpresion).Height;
-                            // A field's style height is added only when it is greater than the
-                            // total so far. Heights 10 then 12 give 22; heights 10 then 8 give 10.
-                            height += cKKRow > height ? cKKRow : 0;
+                            // The row is as high as its tallest field: heights 10 then 12 give
+                            // 12; heights 10 then 8 give 10.
+                            height = cKKRow > height ? cKKRow : height;
                         }
 
                         foreach (Grid grid in gridStackPanelSubTotal.Values)
@@ -293,8 +293,9 @@ namespace Informes
                             stackPanel.Children.Add(grid);
                         }
 
-                        // Doubles the accumulated height and adds 2: 10 becomes 22.
-                        height += height + 2;
+                        // One line of that height for each grid the fields wrapped into, plus 2:
+                        // 10 on one line becomes 12.
+                        height = height * gridStackPanelSubTotal.Count + 2;
                     }
                     break;
               }

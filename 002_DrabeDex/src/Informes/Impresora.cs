@@ -265,7 +265,7 @@ namespace Informes
         /// <param name="nombreDocumento">Nombre que aparecerá en la cola de impresión para el documento.</param>
         public void Imprimir(string cadena, string nombreDocumento)
         {
-            this.Puerto.Escribir(cadena, true);
+            (this.Puerto as PuertoSistema).Escribir(nombreDocumento, cadena, true);
         }
 
         /// <summary>
@@ -308,7 +308,7 @@ namespace Informes
 
         public void Imprimir(FixedDocument fixedDocument, PageOrientation pageOrientation, int numCopias)
         {
-            String nameDocument = (fixedDocument.Name == null)?"PelbeRenScale_Document":fixedDocument.Name;
+            String nameDocument = String.IsNullOrEmpty(fixedDocument.Name)?"PelbeRenScale_Document":fixedDocument.Name;
             ((PuertoSistema)this.Puerto).Escribir(nameDocument,fixedDocument, pageOrientation, numCopias);
         }
         
@@ -632,6 +632,8 @@ namespace Informes
             // While a test is still queued, a new request returns silently without printing.
             if (!(this.Puerto as PuertoSistema).IsPrintTestInQueue)
             {
+                // A test cancelled before does not stop this one from timing out.
+                this.FIsPruebaCancelada = false;
                 if (this.IsModoGrafico)
                 {
                     // Unlike the report path, there is no fallback size here. Value throws when

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO.Ports;
 using System.Text;
@@ -21,16 +22,17 @@ namespace Informes
 		private const int PERIODO_ESCRIBIR	= 100; //ms
 		
 		#region Campos
-		private bool FAutoCerrarPuerto;
+		private volatile bool FAutoCerrarPuerto;
 		private int FBitsPorSegundo;
 		private int FBitsDeDatos;
 		private System.IO.Ports.Parity FParidad;
 		private System.IO.Ports.StopBits FBitsParada;
 		
 		private System.IO.Ports.SerialPort FConexion;
-		private bool FFinalizarThreadLeer;
-		private bool FFinalizarThreadEscribir;
-		private Queue<byte[]> FColaDatosEscribir;
+		private volatile bool FFinalizarThreadLeer;
+		private volatile bool FFinalizarThreadEscribir;
+		// Callers enqueue while the writer thread dequeues, so the queue is a concurrent one.
+		private ConcurrentQueue<byte[]> FColaDatosEscribir;
 		#endregion
 		
 		#region Propiedades
@@ -68,7 +70,7 @@ namespace Informes
 		public PuertoSerie()
 		{
 			Conexion = new System.IO.Ports.SerialPort();
-			FColaDatosEscribir = new Queue<byte[]>();
+			FColaDatosEscribir = new ConcurrentQueue<byte[]>();
 			// Reads and writes fail after 15 seconds without progress.
 			Conexion.WriteTimeout = 15000;
 			Conexion.ReadTimeout = 15000;
@@ -255,10 +257,16 @@ namespace Informes
 				catch (Exception e)
 				{
 					// Errors are reported and the loop carries on, so an exception never ends the
-					// reading thread.
+					// reading thread; it still waits its period and stops when asked.
 					if (OnError != null)
 					{
 						OnError(this, new ErrorDispositivoEventArgs("PuertoSerie", e.Message));
+					}
+					Thread.Sleep(PERIODO_LEER);
+					if (FFinalizarThreadLeer)
+					{
+						FFinalizarThreadLeer = false;
+						break;
 					}
             	}
 			}
@@ -293,11 +301,11 @@ namespace Informes
 		{
 			do
 			{
-				if (FColaDatosEscribir.Count > 0)
+				byte[] datos;
+				if (FColaDatosEscribir.TryDequeue(out datos))
 				{
 					// Data is dequeued before the port is checked. If reopening fails, OnError is
 					// raised and this block is not sent.
-					byte[] datos = FColaDatosEscribir.Dequeue();
 					
 					if (Estado == enumEstadoPuerto.Cerrado)
 					{

@@ -81,7 +81,7 @@ namespace Informes
         /// </summary>
         public int NumeroTrabajosEnCola
         {
-            get { return FPrintQueue.NumberOfJobs; }
+            get { return FPrintQueue == null ? 0 : FPrintQueue.NumberOfJobs; }
         }
 
         /// <summary>
@@ -224,13 +224,17 @@ namespace Informes
             currentTicket.CopyCount = configuracion.NumCopias;
             FPrintQueue.UserPrintTicket = currentTicket;
 
-            // This overload sends UTF-16 bytes, two per character, unlike the string overload,
-            // which sends ASCII.
-            byte[] arraydatos = Encoding.Unicode.GetBytes(cadena);
-            this.Escribir(nombreJob, arraydatos, true);
-
-            // Restore the UserPrintTicket to it's previous state
-            FPrintQueue.UserPrintTicket = ticket;
+            try
+            {
+                // ASCII bytes, as the string overload sends.
+                byte[] arraydatos = Encoding.ASCII.GetBytes(cadena);
+                this.Escribir(nombreJob, arraydatos, true);
+            }
+            finally
+            {
+                // Restore the UserPrintTicket to it's previous state
+                FPrintQueue.UserPrintTicket = ticket;
+            }
         }
 
         /// <summary>
@@ -256,9 +260,15 @@ namespace Informes
             // Write and Flush, or the job is not handed to the spooler.
             PrintQueueStream buffer = new PrintQueueStream(FPrintQueue, nombreJob, true);
 
-            buffer.Write(datos, 0, datos.Length);
-            buffer.Flush();
-            buffer.Close();
+            try
+            {
+                buffer.Write(datos, 0, datos.Length);
+                buffer.Flush();
+            }
+            finally
+            {
+                buffer.Close();
+            }
         }
 
         /// <summary>
@@ -391,7 +401,8 @@ namespace Informes
             FPrintQueue.UserPrintTicket.PageOrientation = pageOrientation;
 
             XpsDocumentWriter xpsdw = PrintQueue.CreateXpsDocumentWriter(FPrintQueue);
-            fixedDocument.Name = nombreJob;
+            // The queue shows a job under its description; any text may name it.
+            FPrintQueue.CurrentJobSettings.Description = nombreJob;
             // WriteAsync returns before the document is spooled. This method reports neither
             // completion nor failure.
             xpsdw.WriteAsync(fixedDocument);

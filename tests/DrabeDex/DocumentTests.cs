@@ -48,6 +48,14 @@ namespace Tests.DrabeDex
             // places 3 x (2+0+4+0+1+5) = 36, 10 - 44 % 10 = 6.
             Assert.Equal("2200042011356", document.GetBarCode());
 
+            // Five digits hold 999.99 at most with two decimals: 1000.00 gets no code rather than
+            // a cut one.
+            document.Lines[0].Import = 994.00M;
+            document.CalcTotal();
+            Assert.Equal("", document.GetBarCode());
+            document.Lines[0].Import = 1000.00M;
+            Assert.Equal("", document.Lines[0].GetBarCode());
+
             document.Lines[0].Import = -20M;
             document.CalcTotal();
             Assert.Equal("", document.GetBarCode());

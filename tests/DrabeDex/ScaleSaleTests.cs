@@ -37,6 +37,8 @@ namespace Tests.DrabeDex
             // ModelSale.AssignItem: 2.30 with two decimals goes to the scale as 230.
             Assert.True(scale.SetItem(1, SaleType.Weighed, 230, false, 0, "Banana").Ok);
             Assert.True(scale.CurrentItem.IsAssigned);
+            // The tare key's 200 g.
+            Assert.True(scale.Tare().Ok);
 
             SaleResult result = Sell(scale, 2);
 
@@ -47,6 +49,7 @@ namespace Tests.DrabeDex
             Assert.Equal(2, transaction.IdSeller);
             Assert.Equal(0M, transaction.Units);
             Assert.Equal(2.324M, transaction.Weight);
+            Assert.Equal(0.200M, transaction.Tare);
             // 2.30 x 2.324 kg = 5.3452, rounded to the scale's two decimals.
             Assert.Equal(5.35M, transaction.Import);
             // The item is not fixed, so the scale is ready for the next sale.

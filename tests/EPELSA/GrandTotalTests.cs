@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using DrabeDex;
 using EPELSA;
 using Xunit;
@@ -31,6 +32,15 @@ namespace Tests.EPELSA
             Assert.Equal(3, total.UnitsNegatives);
             Assert.Equal(new DateTime(2010, 1, 12, 11, 35, 1), total.StartDate);
             Assert.Equal(new DateTime(2010, 2, 13, 23, 5, 54), total.EndDate);
+
+            // The printed report gives each row its own figure.
+            object[] rows = new GrandTotalReport.DataGrandTotalSource(total, 2, "EUR").Data.ToArray();
+            Func<object, string, string> text = (row, name) => (string)row.GetType().GetProperty(name).GetValue(row);
+            Func<string, string> valor = titulo => text(rows.First(r => text(r, "Titulo") == titulo), "Valor");
+            Assert.Equal("2", valor("W trans (neg)"));
+            Assert.Equal("28", valor("NW trans"));
+            Assert.Equal("3", valor("NW trans (neg)"));
+            Assert.Equal(12.88M.ToString("0.00") + " EUR", valor("NW amount(neg)"));
         }
     }
 }

@@ -105,11 +105,12 @@ namespace DrabeDex
         /// <summary>
         /// Builds a 13-character code as DocumentLine.GetBarCode does for a line: the "22" prefix,
         /// the document number as five digits, five digits of the total and a check digit. A total
-        /// below 0 or above 99999 gives an empty string.
+        /// below 0 or with more than five digits (above 999.99 with two decimals) gives an empty
+        /// string.
         /// </summary>
         public string GetBarCode()
         {
-            if (Total < 0 || Total > 99999)
+            if (Total < 0 || Total * (decimal)Math.Pow(10, decimalPoints) > 99999)
             {
                 return "";
             }

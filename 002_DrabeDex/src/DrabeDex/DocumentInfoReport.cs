@@ -33,7 +33,7 @@ namespace DrabeDex
             }
               
             bandaTitulo.AddFilaEnBlanco();
-            bandaTitulo.AddFila(document.Date.ToString("dd MMM yyyy   hh:mm"), TextAlignment.Left, enumEstiloCampo.Normal);
+            bandaTitulo.AddFila(document.Date.ToString("dd MMM yyyy   HH:mm"), TextAlignment.Left, enumEstiloCampo.Normal);
             bandaTitulo.AddFila(document.SellerName, TextAlignment.Left, enumEstiloCampo.Normal);
             bandaTitulo.AddFilaEnBlanco();
 

@@ -68,11 +68,12 @@ namespace DrabeDex
 
         /// <summary>
         /// Builds a 13-character code: the "22" prefix, the item id as five digits, five digits of
-        /// the amount and a check digit. An amount below 0 or above 99999 gives an empty string.
+        /// the amount and a check digit. An amount below 0 or with more than five digits (above
+        /// 999.99 with two decimals) gives an empty string.
         /// </summary>
         public string GetBarCode()
         {
-            if (Import < 0 || Import > 99999)
+            if (Import < 0 || Import * (decimal)Math.Pow(10, decimalPoints) > 99999)
             {
                 return "";
             }

@@ -40,7 +40,7 @@ namespace DrabeDex
             }
             else
             {
-                fila.AddCampo(new FormatoCampo(90, 0, TextAlignment.Left, enumEstiloCampo.Normal, "Units"));
+                fila.AddCampo(new FormatoCampo(95, 0, TextAlignment.Left, enumEstiloCampo.Normal, "Units"));
             }
             fila.AddCampo(new FormatoCampo(80, 0, TextAlignment.Right,enumEstiloCampo.Normal, "Price"));
             fila.AddCampo(new FormatoCampo(100, 0, TextAlignment.Right, enumEstiloCampo.Normal, "Amount"));

@@ -457,8 +457,10 @@ namespace DrabeDex
 
             worker.RunWorkerCompleted += (sender, e) =>
             {
-                EPELSA.ResultFunction result = e.Result as EPELSA.ResultFunction;
-                if (!result.Ok) this.ShowMessagePopup(result.ErrorMessage);
+                // e.Result rethrows the worker's exception, so it is read only when there is none.
+                EPELSA.ResultFunction result = e.Error == null ? e.Result as EPELSA.ResultFunction : null;
+                if (e.Error != null) this.ShowMessagePopup(e.Error.Message);
+                else if (result != null && !result.Ok) this.ShowMessagePopup(result.ErrorMessage);
             };
 
             // The reset window opens before the worker starts, so it is up for the whole
@@ -667,7 +669,7 @@ namespace DrabeDex
             worker.RunWorkerCompleted += (sender, e) =>
             {
                 window.SetEnabled(true);
-                TareResult result = e.Result as TareResult;
+                TareResult result = e.Error == null ? e.Result as TareResult : null;
                 if (e.Error == null && result != null)
                 {
                     if (!result.Ok) this.ShowMessagePopup(result.ErrorMessage);
@@ -689,7 +691,7 @@ namespace DrabeDex
             worker.RunWorkerCompleted += (sender, e) =>
             {
                 window.SetEnabled(true);
-                ResultFunction result = e.Result as ResultFunction;
+                ResultFunction result = e.Error == null ? e.Result as ResultFunction : null;
                 // A missing result counts as a failure, so the popup below shows its ErrorMessage.
                 if (result == null)
                 {

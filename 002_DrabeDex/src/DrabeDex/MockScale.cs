@@ -297,6 +297,7 @@ namespace DrabeDex
 
         public void Dispose()
         {
+            timer.Stop();
         }
 
         
@@ -965,9 +966,8 @@ namespace DrabeDex
             result.Transaction.Units = (decimal)currentUnits;
             // Grams to kilograms, so 2324 becomes 2.324.
             result.Transaction.Weight = (decimal)currentPeso * 0.001M; 
-            // The raw tare integer is stored without the 0.001 factor used for Weight and for the
-            // display tare.
-            result.Transaction.Tare = (decimal)tare;
+            // The tare is in grams too, so 200 is stored as 0.2 kg, as the display shows it.
+            result.Transaction.Tare = (decimal)tare * 0.001M;
 
             // Units are used whenever they are non-zero, so the weight counts only when units are
             // zero. With a price of 1.50, 3 units give 4.50, and 2.324 kg gives 3.486, which

@@ -240,7 +240,8 @@ namespace DrabeDex
                     // is attached. The handler removes itself, so each sale subscribes exactly
                     // once.
                     scale.SaleCompleted += new EventHandler<SaleCompletedEventArgs>(scale_SaleCompleted);
-                    // A null seller throws here. The catch below reports it as a failed action.
+                    // A null seller throws here. The catch below removes the handler and reports
+                    // it as a failed action.
                     Scale.SaleAsync(seller.IdSeller);                    
                 }
                 else
@@ -266,6 +267,8 @@ namespace DrabeDex
             }
             catch (Exception ex)
             {                
+                // No sale was started, so no completion will remove the handler.
+                scale.SaleCompleted -= new EventHandler<SaleCompletedEventArgs>(scale_SaleCompleted);
                 SaleActionResult saleActionResult = new SaleActionResult();
                 saleActionResult.IsOk = false;
                 saleActionResult.Message = ex.Message;
@@ -383,6 +386,8 @@ namespace DrabeDex
             }
             catch (Exception ex)
             {                
+                // No label was started, so no completion will remove the handler.
+                scale.SaleCompleted -= new EventHandler<SaleCompletedEventArgs>(scale_SaleDoLabelCompleted);
                 SaleActionResult saleActionResult = new SaleActionResult();
                 saleActionResult.IsOk = false;
                 saleActionResult.Message = ex.Message;

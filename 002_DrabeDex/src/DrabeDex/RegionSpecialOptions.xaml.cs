@@ -179,8 +179,13 @@ namespace DrabeDex
             if (res.Ok)
             {
                 res = this.Controller.Scale.CommitChangesConfiguration(true);
-                this.Controller.ShowResetWindow(false);
-                this.Close();
+                if (res.Ok)
+                {
+                    this.Controller.ShowResetWindow(false);
+                    this.Close();
+                }
+                else
+                    this.Controller.ShowMessagePopup(res.ErrorMessage);
             }
             else
             {

@@ -26,7 +26,7 @@ namespace DrabeDex
       banda.AddFilaEnBlanco();
 
       banda.AddFila(string.Format("Terminal {0}", Environment.MachineName), TextAlignment.Left, enumEstiloCampo.Normal);
-      banda.AddFila(document.Date.ToString("dd MMM yyyy   hh:mm"), TextAlignment.Left, enumEstiloCampo.Normal);
+      banda.AddFila(document.Date.ToString("dd MMM yyyy   HH:mm"), TextAlignment.Left, enumEstiloCampo.Normal);
       banda.AddFila(document.SellerName, TextAlignment.Left, enumEstiloCampo.Normal);
       banda.AddFilaEnBlanco();
 

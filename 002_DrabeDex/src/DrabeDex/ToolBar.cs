@@ -219,6 +219,8 @@ namespace DrabeDex
                     break;
 
                 case NotifyCollectionChangedAction.Replace:
+                    this.RemoveItems(e.OldItems as IEnumerable);
+                    this.CreateItems(e.NewItems as IEnumerable);
                     break;
 
                 case NotifyCollectionChangedAction.Move:
@@ -241,8 +243,10 @@ namespace DrabeDex
                 foreach (Button it in items)
                 {
                     this.RemoveVisualChild(it);
+                    (it.DataContext as IComando).PropertyChanged -= command_PropertyChanged;
                 }
                 items.Clear();
+                Invalidate();
             }
         }
 
@@ -259,6 +263,7 @@ namespace DrabeDex
                     if (it.DataContext == obj)
                     {
                         this.RemoveVisualChild(it);
+                        (it.DataContext as IComando).PropertyChanged -= command_PropertyChanged;
                         itemsToRemove.Add(it);
                     }
                 }
@@ -270,6 +275,8 @@ namespace DrabeDex
             {
                 items.Remove(it);
             }
+            // The remaining buttons move up and the desired size shrinks.
+            Invalidate();
         }
         #endregion
 

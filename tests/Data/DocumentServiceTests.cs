@@ -192,21 +192,18 @@ namespace Tests.Data
         }
 
         [Fact]
-        public void DocumentWhoseLineTheServerRefusesIsRolledBack()
+        public void LineWithNoTerminalIsStoredWithItsDocument()
         {
             Document document = NewDocument(9141, true);
             DocumentLine line = Line(1, 1M, 1M, false, 31);
-            // A parameter left without a value is not supplied (error 8178).
+            // As GetDocument reads a line back from a NULL column; it is stored as NULL again.
             line.Terminal = null;
             document.Lines.Add(line);
 
-            DataServiceException ex = Assert.Throws<DataServiceException>(() => service.InsertDocument(document, false, false));
+            service.InsertDocument(document, false, false);
 
-            Assert.Equal(DataServiceExceptionType.GenericException, ex.ExceptionType);
-            Assert.True(document.IdDocument > 0);
-            // Neither the header nor the seller's active document stayed.
-            Assert.Equal(0, service.GetDocument(document.IdDocument, false).IdDocument);
-            Assert.Null(service.GetActiveDocumentId(9141, false));
+            Assert.Null(Assert.Single(service.GetDocument(document.IdDocument, false).Lines).Terminal);
+            Assert.Equal(document.IdDocument, service.GetActiveDocumentId(9141, false));
         }
     }
 }

@@ -410,7 +410,7 @@ namespace DrabeDex
       {
           if(AutoHide)
           {
-              this.Visibility = Visibility.Collapsed;
+              this.Hide();
           }
           if(FPanelClosed != null)
           {

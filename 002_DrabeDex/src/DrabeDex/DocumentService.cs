@@ -77,9 +77,9 @@ namespace DrabeDex
                     }                    
                 }
             }
-            catch
+            catch (Exception ex)
             {
-                
+                throw GetDataServiceException(ex);
             }
         }
 
@@ -573,7 +573,7 @@ namespace DrabeDex
             command.Parameters["@Price"].Value = line.Price;
             command.Parameters["@Import"].Value = line.Import;
             command.Parameters["@IsWeight"].Value = line.IsWeight;
-            command.Parameters["@Terminal"].Value = line.Terminal;
+            command.Parameters["@Terminal"].Value = ParamsHelper.GetStringOrDBNull(line.Terminal);
             command.Parameters["@IdTransaction"].Value = line.IdTransaction;
         }
     }

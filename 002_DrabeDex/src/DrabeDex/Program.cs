@@ -246,7 +246,9 @@ namespace DrabeDex
                             if (!string.IsNullOrEmpty(printer))
                             {
                                 Informes.Impresora p = Informes.ServidorImpresion.GetImpresoraLocal(printer);
-                                p.Feed();
+                                // An unknown receipt printer name is skipped, as for packing.
+                                if (p != null)
+                                    p.Feed();
                             }
                             else
                             {

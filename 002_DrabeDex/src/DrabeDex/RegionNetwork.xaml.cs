@@ -25,6 +25,11 @@ namespace DrabeDex
 
         PupupType currentPopupType;
 
+        /// <summary>
+        /// Server tests started and not yet completed; only the last one's result is shown.
+        /// </summary>
+        int serverTestsRunning;
+
         public RegionNetwork()
         {
             InitializeComponent();
@@ -252,14 +257,19 @@ namespace DrabeDex
             {
                 this.spinTestProgress.IsActive = true;
                 this.spinTestProgress.Visibility = Visibility.Visible;
-                // The handler is attached for one test and detached when that test completes.
-                this.Controller.TestServerConectionCompleted += new EventHandler<TestLocalConnectionCompletedEventArgs>(Controller_TestServerConectionCompleted);
+                // The handler is attached once for the tests running and detached when the last
+                // of them completes.
+                if (this.serverTestsRunning++ == 0)
+                    this.Controller.TestServerConectionCompleted += new EventHandler<TestLocalConnectionCompletedEventArgs>(Controller_TestServerConectionCompleted);
                 this.Controller.TestNetworkServer(this.Controller.Configuration.NetworkServer);
             }
         }
 
         void Controller_TestServerConectionCompleted(object sender, TestLocalConnectionCompletedEventArgs e)
         {
+            // An earlier test's result is stale while a later test still runs.
+            if (--this.serverTestsRunning > 0)
+                return;
             // Detaching here makes each subscription fire only once.
             this.Controller.TestServerConectionCompleted -= new EventHandler<TestLocalConnectionCompletedEventArgs>(Controller_TestServerConectionCompleted);
             this.spinTestProgress.IsActive = false;

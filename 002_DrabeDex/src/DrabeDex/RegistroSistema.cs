@@ -13,10 +13,15 @@ namespace DrabeDex
 			string[] entradas = fullName.Split(new string[]{"\\"},StringSplitOptions.None);
 			RegistryKey entradaActual = rootKey;
 			foreach (string item in entradas) {			
-				entradaActual = FindRegistryKey(entradaActual, item);
+				RegistryKey siguiente = FindRegistryKey(entradaActual, item);
+				// Each key opened here is closed once its subkey is found; the caller's root stays open.
+				if (entradaActual != rootKey)
+					entradaActual.Close();
+				entradaActual = siguiente;
 				if (entradaActual == null)
 					return false;
 			}
+			entradaActual.Close();
 			return true;
 		}
 		

@@ -13,8 +13,13 @@ namespace DrabeDex
         /// </summary>
         public bool Equals(ServidorSQL other)
         {
-            return NombreInstancia.Equals(other.NombreInstancia);
+            return other != null && NombreInstancia.Equals(other.NombreInstancia);
                 
+        }
+
+        public override bool Equals(object obj)
+        {
+            return Equals(obj as ServidorSQL);
         }
 
         /// <summary>

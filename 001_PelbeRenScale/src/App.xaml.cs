@@ -13,13 +13,13 @@ namespace PelbeRenScale
 
         public App()
         {
-            Boolean lastInstance;
+            Boolean createdNew;
 
-            mutex = new Mutex(false, "ScalePos", out lastInstance);
+            mutex = new Mutex(false, "ScalePos", out createdNew);
 
             // The out value is false when a mutex named "ScalePos" already existed, meaning
             // another copy is running, so this copy shuts down.
-            if (lastInstance == false)
+            if (createdNew == false)
             {
                 Application.Current.Shutdown();
             }

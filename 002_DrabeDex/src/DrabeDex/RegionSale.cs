@@ -102,13 +102,13 @@ namespace DrabeDex
         void timer_Tick(object sender, EventArgs e)
         {
             // Si este control está en edición, controlamos se ser atendido por el operario
-            long value;
+            long elapsedTicks;
 
             if (TicksEdition != 0)
             {
                 // Si lleva más de 3 segundos sin completar la edición, cancelar
-                value = DateTime.Now.Ticks - TicksEdition;
-                TimeSpan span = TimeSpan.FromTicks(value);
+                elapsedTicks = DateTime.Now.Ticks - TicksEdition;
+                TimeSpan span = TimeSpan.FromTicks(elapsedTicks);
                 // Seconds > 3 needs at least 4 whole seconds. With one-second ticks, an idle edit
                 // is dropped about 4 to 5 seconds after the last key or selection.
                 if (span.Seconds > 3)
@@ -125,8 +125,8 @@ namespace DrabeDex
             // Si se ha visualizado el ticket, esperamos 5 segundos y limpiamos
             if (ticksDocumentVisible != 0)
             {
-                value = DateTime.Now.Ticks - ticksDocumentVisible;
-                TimeSpan span = TimeSpan.FromTicks(value);
+                elapsedTicks = DateTime.Now.Ticks - ticksDocumentVisible;
+                TimeSpan span = TimeSpan.FromTicks(elapsedTicks);
                 // Seconds > 5 needs at least 6 whole seconds. The shown ticket and the model's
                 // current document are then cleared together.
                 if (span.Seconds > 5)

@@ -119,13 +119,13 @@ namespace DrabeDex
                                 // btOk_Click. Any other Id changes nothing.
                                 switch (cmd.Id)
                                 {
-                                    case 1: this.ConfigVisualization.CurrencyInitials = "€"; break;
-                                    case 2: this.ConfigVisualization.CurrencyInitials = "$"; break;
-                                    case 3: this.ConfigVisualization.CurrencyInitials = "£"; break;
-                                    case 4: this.ConfigVisualization.CurrencyInitials = "₩"; break;
-                                    case 5: this.ConfigVisualization.CurrencyInitials = "¥"; break;
-                                    case 6: this.ConfigVisualization.CurrencyInitials = "zł"; break;
-                                    case 7:
+                                    case ScaleconfigCommands.CMD_CURRENCY_EURO: this.ConfigVisualization.CurrencyInitials = "€"; break;
+                                    case ScaleconfigCommands.CMD_CURRENCY_DOLLAR: this.ConfigVisualization.CurrencyInitials = "$"; break;
+                                    case ScaleconfigCommands.CMD_CURRENCY_POUND: this.ConfigVisualization.CurrencyInitials = "£"; break;
+                                    case ScaleconfigCommands.CMD_CURRENCY_WON: this.ConfigVisualization.CurrencyInitials = "₩"; break;
+                                    case ScaleconfigCommands.CMD_CURRENCY_YEN: this.ConfigVisualization.CurrencyInitials = "¥"; break;
+                                    case ScaleconfigCommands.CMD_CURRENCY_ZLOTY: this.ConfigVisualization.CurrencyInitials = "zł"; break;
+                                    case ScaleconfigCommands.CMD_CURRENCY_OTHERS:
 
                                         this.PopupCurrencyInitials.Visibility = Visibility.Visible;
                                         Controller.ShowTecladoAlfabetico(true);
@@ -442,7 +442,7 @@ namespace DrabeDex
 
                         // A checked box takes item ID 2 and an unchecked box takes ID 0. Only the
                         // item's Titulo is stored.
-                        Comando comandoPesado = (this.chkModeSold.IsChecked.Value) ? this.commands.GetComandoByID(2) : this.commands.GetComandoByID(0);
+                        Comando comandoPesado = (this.chkModeSold.IsChecked.Value) ? this.commands.GetComandoByID(ScaleconfigCommands.CMD_MODESOLD_1000MS) : this.commands.GetComandoByID(ScaleconfigCommands.CMD_MODESOLD_0MS);
                         this.ConfigVisualization.ModeSold = comandoPesado.Titulo;
                     }
                 }

@@ -67,7 +67,7 @@ namespace DrabeDex
 				if (this.isKCommandOn != value)
 				{
 					this.isKCommandOn = value;
-					this.Commands.GetCommand(5).IsSelected = value;
+					this.Commands.GetCommand(ToolBarCommands.CMD_K).IsSelected = value;
 				}
 			}
 		}
@@ -81,7 +81,7 @@ namespace DrabeDex
 				{
 					this.isNumericTareCommandOn = value;
 					// Only the general bar's commands are marked; the device bar is never touched.
-					this.Commands.GetCommand(2).IsSelected = value;
+					this.Commands.GetCommand(ToolBarCommands.CMD_TNUMERICA).IsSelected = value;
 				}
 			}
 		}

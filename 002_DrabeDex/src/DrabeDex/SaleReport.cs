@@ -30,14 +30,14 @@ namespace DrabeDex
       banda.AddFila(document.SellerName, TextAlignment.Left, enumEstiloCampo.Normal);
       banda.AddFilaEnBlanco();
 
-      var bandaProductsTittle = this.AddBanda();
+      var bandaProductsTitle = this.AddBanda();
 
       FormatoFila filaTitleProducts = new FormatoFila();
       // The two title fields add up to 350, the width passed to the base constructor.
       filaTitleProducts.AddCampo(new FormatoCampo(180, 0, TextAlignment.Left, Informes.enumEstiloCampo.Resaltado, "Description"));
       filaTitleProducts.AddCampo(new FormatoCampo(170, 0, TextAlignment.Right, Informes.enumEstiloCampo.Resaltado, String.Format("Amount ({0})", document.CurrencyInitials)));
-      bandaProductsTittle.AddFila(filaTitleProducts);
-      bandaProductsTittle.AddFilaSeparacion();
+      bandaProductsTitle.AddFila(filaTitleProducts);
+      bandaProductsTitle.AddFilaSeparacion();
 
       var bandaProductDetail = AddBanda();
 
@@ -123,8 +123,7 @@ namespace DrabeDex
       private IEnumerable<object> GetData()
       {
         // Each read builds a new list from the current Lines.
-        var data = document.Lines.Cast<Object>().ToList();
-        return data;
+        return document.Lines.Cast<Object>().ToList();
       }
     }
   }

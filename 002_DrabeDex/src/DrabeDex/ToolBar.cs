@@ -126,7 +126,7 @@ namespace DrabeDex
         }
 
         public static readonly DependencyProperty ScaleOnMouseOverProperty =
-            DependencyProperty.Register("ScaleOnMouseOver", typeof(double), typeof(ToolBar), new PropertyMetadata(double.Parse("1")));
+            DependencyProperty.Register("ScaleOnMouseOver", typeof(double), typeof(ToolBar), new PropertyMetadata(1.0));
 
         /// <summary>
         /// The scale applied to an item while the mouse is over it
@@ -434,9 +434,6 @@ namespace DrabeDex
             // At the default scale of 1 neither handler touches RenderTransform.
             if (ScaleOnMouseOver != 1)
             {
-                ScaleTransform scale = new ScaleTransform(1, 1);
-                scale.CenterX = 0;
-                scale.CenterY = 0;
                 (sender as Button).RenderTransform = null;
             }
         }
@@ -463,18 +460,18 @@ namespace DrabeDex
             }
             else if (e.PropertyName == "IsSelected")
             {
-                IComando cs = sender as IComando;
-                if (cs.IsSelected)
+                IComando command = sender as IComando;
+                if (command.IsSelected)
                 {
                     foreach (Button bt in items)
                     {
-                        IComando itemC = bt.DataContext as IComando;
+                        IComando itemCommand = bt.DataContext as IComando;
                         // Only other commands in the same SelectionGroup are cleared, compared by
                         // reference. Setting IsSelected to false re-enters this handler, but that
                         // call does nothing because the command is no longer selected.
-                        if ((object)itemC != (object)cs && itemC.SelectionGroup == cs.SelectionGroup)
+                        if (itemCommand != command && itemCommand.SelectionGroup == command.SelectionGroup)
                         {
-                            itemC.IsSelected = false;
+                            itemCommand.IsSelected = false;
                         }
                     }
                 }

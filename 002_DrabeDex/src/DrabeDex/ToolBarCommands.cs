@@ -28,41 +28,41 @@ namespace DrabeDex
         /// </summary>
         private void AddComando(int id)
         {
-                Comando _comand;
+                Comando comando;
 
                 switch (id)
                 {
                     case CMD_TARA:
-                        _comand = new Comando(id, "", "Img_BotTara");
+                        comando = new Comando(id, "", "Img_BotTara");
                         // Each command gets its own SelectionGroup (0, 1, 3, 4, 5), and none can
                         // be selected as an item.
-                        _comand.SelectionGroup = 0;
-                        _comand.CanSelectItem = false;
-                         this.Add(_comand);
+                        comando.SelectionGroup = 0;
+                        comando.CanSelectItem = false;
+                         this.Add(comando);
                         break;
                     case CMD_CEROINICIAL:
-                        _comand = new Comando(id, "", "Img_BotCeroInicial");
-                        _comand.SelectionGroup = 1;
-                        _comand.CanSelectItem = false;
-                       this.Add(_comand);
+                        comando = new Comando(id, "", "Img_BotCeroInicial");
+                        comando.SelectionGroup = 1;
+                        comando.CanSelectItem = false;
+                       this.Add(comando);
                         break;
                     case CMD_K:
-                        _comand = new Comando(id, "", "Img_k");
-                        _comand.SelectionGroup = 3;
-                        _comand.CanSelectItem = false;
-                        this.Add(_comand);
+                        comando = new Comando(id, "", "Img_k");
+                        comando.SelectionGroup = 3;
+                        comando.CanSelectItem = false;
+                        this.Add(comando);
                         break;
                     case CMD_TNUMERICA:
-                        _comand = new Comando(id, "", "Img_BotTaraNumerica");
-                        _comand.SelectionGroup = 4;
-                        _comand.CanSelectItem = false;
-                        this.Add(_comand);
+                        comando = new Comando(id, "", "Img_BotTaraNumerica");
+                        comando.SelectionGroup = 4;
+                        comando.CanSelectItem = false;
+                        this.Add(comando);
                         break;
                     case CMD_QUITARTARA:
-                        _comand = new Comando(id, "", "Img_QuitarTara");
-                        _comand.SelectionGroup = 5;
-                        _comand.CanSelectItem = false;
-                        this.Add(_comand);
+                        comando = new Comando(id, "", "Img_QuitarTara");
+                        comando.SelectionGroup = 5;
+                        comando.CanSelectItem = false;
+                        this.Add(comando);
                         break;
                     default:
                         break;
@@ -76,10 +76,10 @@ namespace DrabeDex
         /// </summary>
         public Comando GetCommand(Int16 idcommand)
         {
-            foreach (Comando _c in this)
+            foreach (Comando comando in this)
             {
-                if (_c.Id == idcommand)
-                    return _c;
+                if (comando.Id == idcommand)
+                    return comando;
             }
             return null;
         }

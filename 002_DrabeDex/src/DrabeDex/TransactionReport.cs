@@ -84,22 +84,22 @@ namespace DrabeDex
          private IEnumerable<object> GetData()
          {
             string mascaraNumerica = HelperString.GetMascaraNumerica(decimales);
-            IList<object> array = new List<object>();
-            array.Add(new Data("Date", transaction.Date.ToString("dd, MMM yyyy  HH:mm")));
+            IList<object> rows = new List<object>();
+            rows.Add(new Data("Date", transaction.Date.ToString("dd, MMM yyyy  HH:mm")));
             if (transaction.Units > 0)
             {
-               array.Add(new Data("Units", transaction.Units.ToString("#0")));
+               rows.Add(new Data("Units", transaction.Units.ToString("#0")));
             }
             else
             {
-               array.Add(new Data("Weight", transaction.Weight.ToString("#0.000") + " kg"));
+               rows.Add(new Data("Weight", transaction.Weight.ToString("#0.000") + " kg"));
             }
             // The price is labelled per kg even for sales by units.
-            array.Add(new Data("Price", transaction.Price.ToString(mascaraNumerica) + string.Format(" {0}/kg", currencyInitials)));
-            array.Add(new Data("Import", transaction.Import.ToString(mascaraNumerica) + " " + currencyInitials));
-            array.Add(new Data("Item", transaction.IdItem.ToString()));
-            array.Add(new Data("Is Return", transaction.IsReturn ? "Yes" : "No"));
-            return array;
+            rows.Add(new Data("Price", transaction.Price.ToString(mascaraNumerica) + string.Format(" {0}/kg", currencyInitials)));
+            rows.Add(new Data("Import", transaction.Import.ToString(mascaraNumerica) + " " + currencyInitials));
+            rows.Add(new Data("Item", transaction.IdItem.ToString()));
+            rows.Add(new Data("Is Return", transaction.IsReturn ? "Yes" : "No"));
+            return rows;
          }
       }
 

@@ -8,7 +8,7 @@ namespace DrabeDex
     public partial class RegionMainMenu : UserControl, IRegionMainMenu
     {
         private MainMenuCommands commands;
-        private ComandoSelectedEventHandler bg;
+        private ComandoSelectedEventHandler commandSelectedHandler;
 
         public RegionMainMenu()
         {
@@ -34,13 +34,13 @@ namespace DrabeDex
             [MethodImpl(MethodImplOptions.Synchronized)]
             add
             {
-                bg += value;
+                commandSelectedHandler += value;
             }
 
             [MethodImpl(MethodImplOptions.Synchronized)]
             remove
             {
-                bg -= value;
+                commandSelectedHandler -= value;
             }
         }
 
@@ -53,7 +53,7 @@ namespace DrabeDex
                 Comando comandoActivo = (ListBoxComandos.SelectedItem as ListBoxItem).DataContext as Comando;
                 if (comandoActivo != null)
                 {
-                    bg(this, new ComandoSelectedEventArgs(comandoActivo));
+                    commandSelectedHandler(this, new ComandoSelectedEventArgs(comandoActivo));
                 }
             }
         }
@@ -67,7 +67,7 @@ namespace DrabeDex
         {
             this.IsEnabled = enabled;
             // A disabled menu is dimmed to 17% opacity instead of being hidden.
-            this.Opacity = enabled ? (double)1 : (double)0.17;  
+            this.Opacity = enabled ? 1.0 : 0.17;  
             if (!enabled)
             {
                 // Clearing the selection when disabling lets the same item be picked again later

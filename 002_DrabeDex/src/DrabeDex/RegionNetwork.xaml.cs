@@ -17,13 +17,13 @@ namespace DrabeDex
         /// Records which popup is open. The port/baud list, the server popup and the printer popup
         /// are each shared, so their selection handlers read this to know which setting to change.
         /// </summary>
-        enum PupupType { PortSelection, BaudSelection, LocalServerSelection, NetworkServerSelection, ReceiptPrinter, PackingPrinter }
+        enum PopupType { PortSelection, BaudSelection, LocalServerSelection, NetworkServerSelection, ReceiptPrinter, PackingPrinter }
 
         PortCommands commands;
 
         bool isRegionVisible;
 
-        PupupType currentPopupType;
+        PopupType currentPopupType;
 
         /// <summary>
         /// Server tests started and not yet completed; only the last one's result is shown.
@@ -71,13 +71,13 @@ namespace DrabeDex
 
         void btPackingPrinter_Click(object sender, RoutedEventArgs e)
         {
-            currentPopupType = PupupType.PackingPrinter;
+            currentPopupType = PopupType.PackingPrinter;
             this.PopupPrinters.Show();
         }
 
         void btReceiptPrinter_Click(object sender, RoutedEventArgs e)
         {
-            currentPopupType = PupupType.ReceiptPrinter;
+            currentPopupType = PopupType.ReceiptPrinter;
             this.PopupPrinters.Show();
         }
 
@@ -86,7 +86,7 @@ namespace DrabeDex
             string printerName = e.Value as string;
             switch (this.currentPopupType)
             {
-                case PupupType.ReceiptPrinter:
+                case PopupType.ReceiptPrinter:
                     if (this.Controller.Configuration.ReceiptPrinter != printerName)
                     {
                         this.Controller.Configuration.ReceiptPrinter = printerName;
@@ -94,7 +94,7 @@ namespace DrabeDex
                     }
                     break;
 
-                case PupupType.PackingPrinter:
+                case PopupType.PackingPrinter:
                     if (this.Controller.Configuration.PackingPrinter != printerName)
                     {
                         this.Controller.Configuration.PackingPrinter = printerName;
@@ -110,25 +110,25 @@ namespace DrabeDex
             // The shared server popup is moved next to whichever button opened it. Only the
             // vertical offset differs.
             this.PopupServers.Margin = new Thickness(360, 91, 0, 0);
-            currentPopupType = PupupType.LocalServerSelection;
+            currentPopupType = PopupType.LocalServerSelection;
             this.PopupServers.Show();
         }
 
         void btNetworkServer_Click(object sender, RoutedEventArgs e)
         {
             this.PopupServers.Margin = new Thickness(360, 130, 0, 0);
-            currentPopupType = PupupType.NetworkServerSelection;
+            currentPopupType = PopupType.NetworkServerSelection;
             this.PopupServers.Show();
         }
 
         void PopupServers_ServerSelected(object sender, ItemSelectedEventArgs e)
         {
-            if (currentPopupType == PupupType.NetworkServerSelection)
+            if (currentPopupType == PopupType.NetworkServerSelection)
             {
                 // Direct cast, so the selected value must be a ServidorSQL.
                 TestServerConnection((((ServidorSQL)e.Value).NombreInstancia));
             }
-            else if(currentPopupType == PupupType.LocalServerSelection)
+            else if(currentPopupType == PopupType.LocalServerSelection)
             {
                 ServidorSQL selectedServer = e.Value as ServidorSQL;
                 if (selectedServer != null)
@@ -297,7 +297,7 @@ namespace DrabeDex
 
         void PanelPort_PreviewMouseUp(object sender, MouseButtonEventArgs e)
         {
-            this.currentPopupType = PupupType.PortSelection;
+            this.currentPopupType = PopupType.PortSelection;
             this.PanelComandos.Margin = new Thickness(270, 17, 0, 0);
             this.PanelComandos.Height = 250;
 
@@ -309,7 +309,7 @@ namespace DrabeDex
 
         void PanelBauds_PreviewMouseUp(object sender, MouseButtonEventArgs e)
         {
-            this.currentPopupType = PupupType.BaudSelection;
+            this.currentPopupType = PopupType.BaudSelection;
             this.PanelComandos.Margin = new Thickness(270, 49, 0, 0);
             this.PanelComandos.Height = 250;
             this.commands.SetCommandsBauds();
@@ -322,7 +322,7 @@ namespace DrabeDex
 
             switch (this.currentPopupType)
             {
-                case PupupType.PortSelection:
+                case PopupType.PortSelection:
                     if (this.Controller.Configuration.Port != comando.Titulo)
                     {
                         this.Controller.Configuration.Port = comando.Titulo;
@@ -330,7 +330,7 @@ namespace DrabeDex
                     }
                     break;
 
-                case PupupType.BaudSelection:
+                case PopupType.BaudSelection:
                     if (this.Controller.Configuration.Bauds != comando.Titulo)
                     {
                         this.Controller.Configuration.Bauds = comando.Titulo;

@@ -134,7 +134,7 @@ namespace DrabeDex
                 // menu command clears it. A failure here is shown but does not stop the switch.
                 if (controller != null && controller.Scale != null)
                 {
-                    controller.Scale.IsModoPacking = e.Comando.Id == 2;
+                    controller.Scale.IsModoPacking = e.Comando.Id == MainMenuCommands.CMD_PACKING;
                 }
             }
             catch (Exception ex)
@@ -145,29 +145,29 @@ namespace DrabeDex
             // Keyboard passthrough is on only for sale and packing.
             switch (e.Comando.Id)
             {
-                case 6:
+                case MainMenuCommands.CMD_SCALECONFIG:
                     RegionKeyboard.PassthrowMode = false;
                     MainController.ShowRegion(RegionType.PopupPassword);
                     break;
-                case 3:
+                case MainMenuCommands.CMD_DOCUMENTS:
                     RegionKeyboard.PassthrowMode = false;
                     MainController.ShowRegion(RegionType.Documents);
                     break;
-                case 5:
+                case MainMenuCommands.CMD_SPECIALOPTIONS:
                     RegionKeyboard.PassthrowMode = false;
                     MainController.ShowRegion(RegionType.SpecialOptions);
                     break;
-                case 4:
+                case MainMenuCommands.CMD_NETWORK:
                     RegionKeyboard.PassthrowMode = false;
                     MainController.ShowRegion(RegionType.NetworkConfig);
                     break;
-                case 1:
+                case MainMenuCommands.CMD_SALE:
                     RegionKeyboard.PassthrowMode = true;
                     MainController.Scale.ClearDisplay();
                     MainController.ModelSale.Initialize();
                     MainController.ShowRegion(RegionType.Sale);
                     break;
-                case 2:
+                case MainMenuCommands.CMD_PACKING:
                     RegionKeyboard.PassthrowMode = true;
                     MainController.Scale.ClearDisplay();
                     MainController.ModelSale.Initialize();
@@ -182,23 +182,23 @@ namespace DrabeDex
         {
             switch (e.Comando.Id)
             {
-                case 1: // tara
+                case ToolBarCommands.CMD_TARA: // tara
                     controller.DoTareAsync();
                     break;
-                case 4: // Cero
+                case ToolBarCommands.CMD_CEROINICIAL: // Cero
                     controller.DoZeroAsync();
                     break;
-                case 5: // Cambiar Sale Type
+                case ToolBarCommands.CMD_K: // Cambiar Sale Type
                     ChangeSaleType();
                     break;
-                case 3: // Remove Tare
-                    EPELSA.TareResult resultaDos = controller.Scale.RemoveTare(false);
-                    if (!resultaDos.Ok)
+                case ToolBarCommands.CMD_QUITARTARA: // Remove Tare
+                    EPELSA.TareResult removeTareResult = controller.Scale.RemoveTare(false);
+                    if (!removeTareResult.Ok)
                     {
-                        controller.ShowMessagePopup(resultaDos.ErrorMessage);
+                        controller.ShowMessagePopup(removeTareResult.ErrorMessage);
                     }
                     break;
-                case 2: // Numeric Tare
+                case ToolBarCommands.CMD_TNUMERICA: // Numeric Tare
                     // This toggles: with no numeric tare active it opens the entry popup,
                     // otherwise it clears the current numeric tare.
                     if (!controller.Scale.State.IsTaraNumerica)
@@ -210,14 +210,14 @@ namespace DrabeDex
                         regionPopupNumericTare.ClearNumericTare();
                     }
                     break;
-                case 101: // Drawer open
-                    EPELSA.ResultFunction resultDos = controller.Scale.OpenCashDrawer();
-                    if (!resultDos.Ok)
+                case DeviceCommands.CMD_DRAWER: // Drawer open
+                    EPELSA.ResultFunction drawerResult = controller.Scale.OpenCashDrawer();
+                    if (!drawerResult.Ok)
                     {
-                        controller.ShowMessagePopup(resultDos.ErrorMessage);
+                        controller.ShowMessagePopup(drawerResult.ErrorMessage);
                     }
                     break;
-                case 100: // Imprimir
+                case DeviceCommands.CMD_PRINT: // Imprimir
                     // The packing and sale checks are independent, so both run if both regions are
                     // visible. Any exception from either is reported only as a generic message.
                     try
@@ -460,11 +460,11 @@ namespace DrabeDex
         /// Authentication mode disables the main menu and the close button, and dims the button to
         /// 0.17 opacity so it reads as unavailable.
         /// </summary>
-        private void SetAuthenticationMode(bool autenticationMode)
+        private void SetAuthenticationMode(bool authenticationMode)
         {
-            regionMainMenu.SetEnabled(!autenticationMode);
-            Cerrar.IsEnabled = !autenticationMode;
-            this.Cerrar.Opacity = !autenticationMode ? 1.0 : 0.17;
+            regionMainMenu.SetEnabled(!authenticationMode);
+            Cerrar.IsEnabled = !authenticationMode;
+            this.Cerrar.Opacity = !authenticationMode ? 1.0 : 0.17;
         }
 
         /// <summary>

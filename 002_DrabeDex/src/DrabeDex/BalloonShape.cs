@@ -93,7 +93,7 @@ namespace DrabeDex
         }
 
         /// <summary>
-        /// Top and bottom arrows take 20 units plus the 5-unit margin. Ninguna also falls here, so
+        /// Top and bottom arrows take 20 units plus the 5-unit margin. None also falls here, so
         /// it still leaves 25 units empty below. Height 200 gives 195 or 175.
         /// </summary>
         private double GetHeightRect()

@@ -334,8 +334,7 @@ namespace DrabeDex
         private int StringToZero(string zero)
         {
             string value = zero.Replace("%", "").Trim();
-            int intValue = int.Parse(value);
-            return intValue;
+            return int.Parse(value);
         }
 
         /// <summary>
@@ -382,8 +381,8 @@ namespace DrabeDex
         /// </summary>
         private string DivsToString(int divisions, int factor)
         {
-            int conver = divisions / factor;
-            switch (conver)
+            int steps = divisions / factor;
+            switch (steps)
             {
                 case 1:
                     return ("0.5");

@@ -85,11 +85,11 @@ namespace DrabeDex
 
             // The digits are taken from the display text. For example, "12.50 €" loses its
             // separator and initials, then is trimmed to "1250".
-            string importe = LabelImport.ToString().Replace(",", "");
-            importe = importe.ToString().Replace(".", "");
-            importe = importe.ToString().Replace(System.Globalization.CultureInfo.CurrentCulture.NumberFormat.CurrencyDecimalSeparator, "");
+            string importe = LabelImport.Replace(",", "");
+            importe = importe.Replace(".", "");
+            importe = importe.Replace(System.Globalization.CultureInfo.CurrentCulture.NumberFormat.CurrencyDecimalSeparator, "");
             if (!string.IsNullOrEmpty(currencyInitials))
-                importe = importe.ToString().Replace(currencyInitials, "");
+                importe = importe.Replace(currencyInitials, "");
             importe = importe.Trim();
 
             // Shorter results are left-padded, so "1250" becomes "01250". Longer ones keep only

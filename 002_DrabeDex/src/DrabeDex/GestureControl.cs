@@ -286,7 +286,6 @@ namespace DrabeDex
             }
 
             DateTime currentTime = DateTime.Now;
-            long milisegundos = HelperDateTime.GetMilliseconds(startTime, currentTime);
             double incrementoY=0;
             double incrementoX=0;
 
@@ -302,7 +301,7 @@ namespace DrabeDex
                 this.currentPos.Y = currentPosition.Y;
                 // Crossing 12 units from the press marks the gesture as moved; this cancels the
                 // Stop timer below.
-                if (Math.Abs(this.currentPos.Y - this.startPos.Y) > 12)
+                if (Math.Abs(this.currentPos.Y - this.startPos.Y) > ERROR_MOVIMIENTO_VERTICAL)
                 {
                     isVerticalMoved = true;
                 }
@@ -319,7 +318,7 @@ namespace DrabeDex
                 incrementoX = currentPosition.X - this.currentPos.X;
                 
                 this.currentPos.X =currentPosition.X ;  
-                if(Math.Abs(this.currentPos.X - this.startPos.X ) > 12)
+                if(Math.Abs(this.currentPos.X - this.startPos.X ) > ERROR_MOVIMIENTO_HORIZONTAL)
                 {   
                     isHorizontalMoved = true;
                 }

@@ -141,43 +141,43 @@ namespace DrabeDex
             {
                 // The decimal mask applies only to the amount rows. Counts and masses use the
                 // default ToString.
-                String mascaraPeso = HelperString.GetMascaraNumerica(this.Decimales);
+                String mascaraImporte = HelperString.GetMascaraNumerica(this.Decimales);
                 IList<object> retorno = new List<object>();
-                retorno.Add((object)new DataGrandTotal("W trans", this.data.WeightTransactions.ToString()));
-                retorno.Add((object)new DataGrandTotal("W amount",
-                                                       this.data.WeightAmount.ToString(mascaraPeso) + " " +
+                retorno.Add(new DataGrandTotal("W trans", this.data.WeightTransactions.ToString()));
+                retorno.Add(new DataGrandTotal("W amount",
+                                                       this.data.WeightAmount.ToString(mascaraImporte) + " " +
                                                        this.CurrencyInitials));
-                retorno.Add((object)new DataGrandTotal("W trans (neg)",
+                retorno.Add(new DataGrandTotal("W trans (neg)",
                                                        this.data.WeightNegativesTransactions.ToString()));
 
-                retorno.Add((object)new DataGrandTotal("W amount (neg)",
-                                                       this.data.WeightNegativesAmount.ToString(mascaraPeso) + " " + this.CurrencyInitials));
+                retorno.Add(new DataGrandTotal("W amount (neg)",
+                                                       this.data.WeightNegativesAmount.ToString(mascaraImporte) + " " + this.CurrencyInitials));
                 // Masses print as plain numbers followed by a " g" unit suffix, with no decimal
                 // mask.
-                retorno.Add((object)new DataGrandTotal("Mass", this.data.Mass.ToString() + " g"));
-                retorno.Add((object)new DataGrandTotal("Neg Mass", this.data.MassNegative.ToString() + " g"));
+                retorno.Add(new DataGrandTotal("Mass", this.data.Mass.ToString() + " g"));
+                retorno.Add(new DataGrandTotal("Neg Mass", this.data.MassNegative.ToString() + " g"));
                 // An empty title and value pair prints as a blank separator row between the row
                 // groups.
-                retorno.Add((object)new DataGrandTotal("", ""));
-                retorno.Add((object)new DataGrandTotal("NW trans",
+                retorno.Add(new DataGrandTotal("", ""));
+                retorno.Add(new DataGrandTotal("NW trans",
                                                        this.data.NoWeightTransactions.ToString()));
-                retorno.Add((object)new DataGrandTotal("NW amount",
-                                                       this.data.NoWeightAmount.ToString(mascaraPeso) + " " +
+                retorno.Add(new DataGrandTotal("NW amount",
+                                                       this.data.NoWeightAmount.ToString(mascaraImporte) + " " +
                                                        this.CurrencyInitials));
-                retorno.Add((object)new DataGrandTotal("NW trans (neg)",
+                retorno.Add(new DataGrandTotal("NW trans (neg)",
                                                        this.data.NoWeightNegativesTransactions.ToString()));
-                retorno.Add((object)new DataGrandTotal("NW amount(neg)",
+                retorno.Add(new DataGrandTotal("NW amount(neg)",
                                                        this.data.NoWeightNegativesAmount.ToString(
-                                                           mascaraPeso) + " " + this.CurrencyInitials));
-                retorno.Add((object)new DataGrandTotal("Units", this.data.Units.ToString()));
-                retorno.Add((object)new DataGrandTotal("Neg units", this.data.UnitsNegatives.ToString()));
-                retorno.Add((object)new DataGrandTotal("", ""));
+                                                           mascaraImporte) + " " + this.CurrencyInitials));
+                retorno.Add(new DataGrandTotal("Units", this.data.Units.ToString()));
+                retorno.Add(new DataGrandTotal("Neg units", this.data.UnitsNegatives.ToString()));
+                retorno.Add(new DataGrandTotal("", ""));
                 // The header prints each date and time on one line. Here they are split into
                 // separate date and time rows. The month abbreviation follows the current culture.
-                retorno.Add((object)new DataGrandTotal("Start date", this.data.StartDate.ToString("dd, MMM yyyy")));
-                retorno.Add((object)new DataGrandTotal("Start time", this.data.StartDate.ToString("HH:mm")));
-                retorno.Add((object)new DataGrandTotal("End date", this.data.EndDate.ToString("dd, MMM yyyy")));
-                retorno.Add((object)new DataGrandTotal("End time", this.data.EndDate.ToString("HH:mm")));
+                retorno.Add(new DataGrandTotal("Start date", this.data.StartDate.ToString("dd, MMM yyyy")));
+                retorno.Add(new DataGrandTotal("Start time", this.data.StartDate.ToString("HH:mm")));
+                retorno.Add(new DataGrandTotal("End date", this.data.EndDate.ToString("dd, MMM yyyy")));
+                retorno.Add(new DataGrandTotal("End time", this.data.EndDate.ToString("HH:mm")));
 
                 return retorno;
             }

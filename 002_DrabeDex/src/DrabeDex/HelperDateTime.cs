@@ -19,7 +19,7 @@ namespace DrabeDex
             int minutos = (int)(milisegundos / 60000);
             milisegundos = (milisegundos % 60000);
             int segundos = (int)(milisegundos / 1000);
-            milisegundos = (int)(milisegundos % 1000);
+            milisegundos = (milisegundos % 1000);
 
             if (horas >= 1)
             {
@@ -45,18 +45,14 @@ namespace DrabeDex
         {
             long milisegundos = GetMilliseconds(start, end);
 
-            string duracion = GetDuration(milisegundos);
-
-            return duracion;
+            return GetDuration(milisegundos);
         }
 
         public static long GetMilliseconds(DateTime start, DateTime end)
         {
             // 10000 ticks per millisecond, truncated toward zero. The result is negative when end
             // is before start.
-            long milisegundos = (end.Ticks - start.Ticks) / 10000;
-
-            return milisegundos;
+            return (end.Ticks - start.Ticks) / TimeSpan.TicksPerMillisecond;
         }
 
         /// <summary>
@@ -85,8 +81,7 @@ namespace DrabeDex
         {
             // Whole days of dateTime1 minus dateTime2, truncated toward zero, with time of day
             // included: 1.9 days gives 1.
-            long ticksPorDia = TimeSpan.TicksPerDay;
-            long days = (dateTime1.Ticks - dateTime2.Ticks) / ticksPorDia; 
+            long days = (dateTime1.Ticks - dateTime2.Ticks) / TimeSpan.TicksPerDay; 
             return (int)days;
         }
     }

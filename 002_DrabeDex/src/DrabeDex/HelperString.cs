@@ -62,20 +62,18 @@ namespace DrabeDex
             if (codBarras.Length != 12)
                 return "";
 
-           string Cadena = codBarras;
-            int suma = 0, factor = 0;
+            int suma = 0, digito = 0;
 
-            for (int i = Cadena.Length; i >= 1; i--)
+            for (int i = codBarras.Length; i >= 1; i--)
             {
-                factor = Convert.ToInt32(Cadena.Substring(i - 1, 1));
+                digito = Convert.ToInt32(codBarras.Substring(i - 1, 1));
                 if (i % 2 == 0)
-                    suma += factor * 3;
+                    suma += digito * 3;
                 else
-                    suma += factor;
+                    suma += digito;
             }
             // The outer % 10 turns a result of 10 into 0.
-            string returnstring = ((10 - suma % 10) % 10).ToString();
-            return returnstring;
+            return ((10 - suma % 10) % 10).ToString();
         }
 
         /// <summary>

@@ -207,7 +207,7 @@ namespace DrabeDex
         event EventHandler<PasswordNotificationEventArgs> OnPasswordNotification;
         void HandleKeyboardInput(KeyboardInputEventArgs args);
         void HandlePasswordResult(PasswordResult result);
-        void HandleKeyResult(PasswordResult state);
+        void HandleKeyResult(PasswordResult result);
     }
 
     public interface IRegionRemoveGrandTotal : IRegion

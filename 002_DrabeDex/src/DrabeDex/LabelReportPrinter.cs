@@ -20,7 +20,7 @@ namespace DrabeDex
             fila.AddCampo(docLine.Description, TextAlignment.Left, enumEstiloCampo.Grande);
 
             banda.AddFilaSeparacion(170);
-            string cadiucityDate = docLine.CaducityDate.ToShortDateString();
+            string caducityDate = docLine.CaducityDate.ToShortDateString();
             // The packing date is taken when the label object is built.
             string packingDate = System.DateTime.Now.ToShortDateString();
             fila = banda.AddFila();
@@ -30,7 +30,7 @@ namespace DrabeDex
             fila = banda.AddFila();
             fila.AddCampo(new FormatoCampo(170, 0, TextAlignment.Left, enumEstiloCampo.Normal, ""));
             fila.AddCampo(new FormatoCampo(135, 0, TextAlignment.Left, enumEstiloCampo.Normal, "Expiring date"));
-            fila.AddCampo(new FormatoCampo(145, 0, TextAlignment.Right, enumEstiloCampo.Resaltado, cadiucityDate));
+            fila.AddCampo(new FormatoCampo(145, 0, TextAlignment.Right, enumEstiloCampo.Resaltado, caducityDate));
             banda.AddFilaEnBlanco();
             fila = banda.AddFila();
             fila.AddCampo(new FormatoCampo(170, 0, TextAlignment.Left, enumEstiloCampo.Normal, ""));

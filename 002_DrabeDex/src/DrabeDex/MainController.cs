@@ -419,7 +419,7 @@ namespace DrabeDex
             // The reset delay is waited out on a worker thread, so the UI keeps running. The reset
             // window is posted to the dispatcher at idle priority.
             BackgroundWorker worker = new BackgroundWorker();
-            worker.DoWork += (sender1, e1) =>
+            worker.DoWork += (sender, e) =>
             {
                 dispatcher.BeginInvoke(DispatcherPriority.SystemIdle,
                     (ThreadStart)delegate()
@@ -428,7 +428,7 @@ namespace DrabeDex
                     });
                 System.Threading.Thread.Sleep(EPELSA.Scale.DURATION_RESET);
             };
-            worker.RunWorkerCompleted += (sender1, e1) =>
+            worker.RunWorkerCompleted += (sender, e) =>
             {
                 // RunWorkerCompleted is raised on the thread that started the worker, so when
                 // started from the UI, the test rerun happens there.

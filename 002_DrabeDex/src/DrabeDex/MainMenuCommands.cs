@@ -29,32 +29,32 @@ namespace DrabeDex
         {
             switch (id)
             {
-                case 4:
+                case CMD_NETWORK:
                     Comando cmdNetwork = new Comando(id, "Network", "Img_MainNetwork");
                     cmdNetwork.CanSelectItem = false;
                     this.Add(cmdNetwork);
                     break;
-                case 6:
+                case CMD_SCALECONFIG:
                     Comando cmdConfiguration = new Comando(id, "Configuration", "Img_MainCalibration");
                     cmdConfiguration.CanSelectItem = false;
                     this.Add(cmdConfiguration);
                     break;
-                case 5:
+                case CMD_SPECIALOPTIONS:
                     Comando cmdSpecialOptions = new Comando(id, "Special Options", "Img_MainConfig");
                     cmdSpecialOptions.CanSelectItem = false;
                     this.Add(cmdSpecialOptions);
                     break;
-                case 3:
+                case CMD_DOCUMENTS:
                     Comando cmdDocuments = new Comando(id, "Documents", "Img_MainDocuments");
                     cmdDocuments.CanSelectItem = false;
                     this.Add(cmdDocuments);
                     break;
-                case 1:
+                case CMD_SALE:
                     Comando cmdSale = new Comando(id, "Sale", "Img_MainSale");
                     cmdSale.CanSelectItem = false;
                     this.Add(cmdSale);
                     break;
-                case 2:
+                case CMD_PACKING:
                     Comando cmdPacking = new Comando(id, "Packing", "Img_MainPacking");
                     cmdPacking.CanSelectItem = false;
                     this.Add(cmdPacking);

@@ -51,7 +51,7 @@ namespace DrabeDex
         private bool isModoPacking;              // Si está en modo packing
 
         // Modo de resolución
-        private bool ismodoAltaResolucion;      // Si está en modo de alta resolución
+        private bool isModoAltaResolucion;      // Si está en modo de alta resolución
         #endregion
 
         #region Eventos
@@ -94,7 +94,7 @@ namespace DrabeDex
         {
             get
             {
-                return 5000;
+                return EPELSA.Scale.DURATION_RESET;
             }
         }
 
@@ -210,7 +210,7 @@ namespace DrabeDex
 
         public EPELSA.FirmwareInfo GetFirmwareInfo()
         {
-            FirmwareInfo firmwareInfo = new FirmwareInfo
+            return new FirmwareInfo
             {
                 FirmwareVersion = "BPTC-SPEN000000-0.11",
                 FirmwareDate = new DateTime(2010, 10, 5, 20, 31, 0),
@@ -218,8 +218,6 @@ namespace DrabeDex
                 LastAccessDate = new DateTime(2010, 10, 5, 20, 31, 0),
                 AccessCount = 5
             };
-
-            return firmwareInfo;
         }
 
         public EPELSA.PasswordResult SendAuthorizedId(string password)
@@ -386,8 +384,7 @@ namespace DrabeDex
 
             tare = 200;
             isNumericTare = false;
-            result = new TareResult(tare);
-            return result;
+            return new TareResult(tare);
         }
 
         public EPELSA.TareResult Tare(int tare, bool isAutomatic)
@@ -591,9 +588,7 @@ namespace DrabeDex
             // For a weighed item this value is ignored by SetItem, which reloads the simulated
             // weight, so changing the price also resets the weight to 2324 g.
             int valor = this.currentTipoVenta == SaleType.Weighed ? currentPeso : currentUnits;
-            result = SetItem(currentIdItem, currentTipoVenta, price, this.isCurrentPrice100g, valor, this.currentDescripcion);
-
-            return result;
+            return SetItem(currentIdItem, currentTipoVenta, price, this.isCurrentPrice100g, valor, this.currentDescripcion);
         }
 
         public EPELSA.ResultFunction SetUnits(int units)
@@ -610,9 +605,7 @@ namespace DrabeDex
             this.currentUnits = units;
             // Always passes NoWeighed, so setting units switches a weighed item to a unit sale and
             // zeroes its weight, unless units are fixed.
-            result = SetItem(currentIdItem, EPELSA.SaleType.NoWeighed, currentPrecio, isCurrentPrice100g, units, this.currentDescripcion);
-
-            return result;
+            return SetItem(currentIdItem, EPELSA.SaleType.NoWeighed, currentPrecio, isCurrentPrice100g, units, this.currentDescripcion);
         }
 
         public EPELSA.ResultFunction ChangeSaleType()
@@ -683,7 +676,7 @@ namespace DrabeDex
                 return result;
             }
 
-            this.ismodoAltaResolucion = activate;
+            this.isModoAltaResolucion = activate;
             // Ticks at once so the display reflects the new mode without waiting for the next 250
             // ms tick.
             timer_Tick(this, new EventArgs());
@@ -750,9 +743,7 @@ namespace DrabeDex
         public EPELSA.ResultFunction SaveConfiguration(bool saveParamsAuthorizationRequiered)
         {
             // Saves the scale's current Configuration through the overload below.
-            EPELSA.ResultFunction result = SaveConfiguration(Configuration, saveParamsAuthorizationRequiered);
-
-            return result;
+            return SaveConfiguration(Configuration, saveParamsAuthorizationRequiered);
         }
 
         public EPELSA.ResultFunction SaveConfiguration(EPELSA.ScaleConfiguration scaleConfiguration, bool saveParamsAuthorizationRequiered)
@@ -860,7 +851,7 @@ namespace DrabeDex
             }
 
             // A fixed calibration weight is reported on every call.
-            result.CalibrateWeight = decimal.Parse("500");
+            result.CalibrateWeight = 500M;
 
             return result;
         }
@@ -878,24 +869,23 @@ namespace DrabeDex
 
             var ts = new EPELSA.TransactionService();
 
-            // This local hides the IsConnected property, which a sale never changes.
-            bool IsConnected = false;
+            bool isServerConnected = false;
             bool IsSold = false;
 
             try
             {
                 // Any exception from the connection test counts as no connection.
-                IsConnected = ts.TestConnection();
+                isServerConnected = ts.TestConnection();
             }
             catch 
             {
-                IsConnected = false;
+                isServerConnected = false;
             }
 
             // The server check runs before the enabled check, so an unreachable server is reported
             // even when the scale is disabled. The checks below stop at the first failure, so
             // their order decides which error the caller sees.
-            if (!IsConnected)
+            if (!isServerConnected)
             {
                 SendSaleCompleted(new EPELSA.SaleResult(EPELSA.TypeScaleError.ErrorComunicacionServidor));
                 return;
@@ -954,7 +944,7 @@ namespace DrabeDex
             switch (Configuration.DecimalPoint)
             {
                 case 0:
-                    result.Transaction.Price = (decimal)currentPrecio;
+                    result.Transaction.Price = currentPrecio;
                     break;
                 case 1:
                     result.Transaction.Price = currentPrecio * 0.1M; 
@@ -963,18 +953,18 @@ namespace DrabeDex
                     result.Transaction.Price = currentPrecio * 0.01M; 
                     break;
             } 
-            result.Transaction.Units = (decimal)currentUnits;
+            result.Transaction.Units = currentUnits;
             // Grams to kilograms, so 2324 becomes 2.324.
-            result.Transaction.Weight = (decimal)currentPeso * 0.001M; 
+            result.Transaction.Weight = currentPeso * 0.001M; 
             // The tare is in grams too, so 200 is stored as 0.2 kg, as the display shows it.
-            result.Transaction.Tare = (decimal)tare * 0.001M;
+            result.Transaction.Tare = tare * 0.001M;
 
             // Units are used whenever they are non-zero, so the weight counts only when units are
             // zero. With a price of 1.50, 3 units give 4.50, and 2.324 kg gives 3.486, which
             // rounds away from zero to 3.49 at two decimals.
             if (currentUnits != 0)
             {
-                result.Transaction.Import = Math.Round((result.Transaction.Price * (decimal)currentUnits), Configuration.DecimalPoint, MidpointRounding.AwayFromZero);
+                result.Transaction.Import = Math.Round((result.Transaction.Price * currentUnits), Configuration.DecimalPoint, MidpointRounding.AwayFromZero);
             }
             else
             {
@@ -1206,7 +1196,7 @@ namespace DrabeDex
 
             
             // High resolution shows fixed sample values and ignores the current item.
-            if (ismodoAltaResolucion)
+            if (isModoAltaResolucion)
             {
                 newDisplayInfo.Flags.IsModoAltaResolucion = true;
                 newDisplayInfo.Weight = 2.6M;
@@ -1220,7 +1210,7 @@ namespace DrabeDex
                 switch (Configuration.DecimalPoint)
                 {
                     case 0:
-                        newDisplayInfo.Price = (decimal)currentPrecio;
+                        newDisplayInfo.Price = currentPrecio;
                         break;
                     case 1:
                         newDisplayInfo.Price = currentPrecio * 0.1M;
@@ -1241,7 +1231,7 @@ namespace DrabeDex
                     // currentPeso is in grams and this gives kilograms. For example, 2324 g gives
                     // 2 + 324 * 0.001 = 2.324 kg. For negative weights both parts truncate toward
                     // zero, so -1500 gives -1 + -0.5 = -1.5.
-                    newDisplayInfo.Weight = (decimal)(currentPeso / 1000) + ((currentPeso % 1000) * 0.001M);
+                    newDisplayInfo.Weight = (currentPeso / 1000) + ((currentPeso % 1000) * 0.001M);
                     newDisplayInfo.Import = Math.Round((newDisplayInfo.Weight * newDisplayInfo.Price), Configuration.DecimalPoint, MidpointRounding.AwayFromZero);
                 }
             }

@@ -172,8 +172,7 @@ namespace DrabeDex
             // For a units sale, 1 is passed to the scale as the non-weighed flag; any other sale
             // type passes 0.
             int pluNoPesado = item.SaleType == SaleType.UnitsSale ? 1 : 0;                        
-            ResultFunction result = Scale.SetItem(item.IdItem, item.SaleType, price, false, pluNoPesado, item.Description);
-            return result;
+            return Scale.SetItem(item.IdItem, item.SaleType, price, false, pluNoPesado, item.Description);
         }
 
         /// <summary>
@@ -183,8 +182,7 @@ namespace DrabeDex
         /// <returns></returns>
         public ResultFunction AssignPrice(int price)
         {
-            ResultFunction result = Scale.SetPrice(price);
-            return result;
+            return Scale.SetPrice(price);
         }
 
         /// <summary>
@@ -194,8 +192,7 @@ namespace DrabeDex
         /// <returns></returns>
         public ResultFunction AssignUnits(int units)
         {
-            ResultFunction result = Scale.SetUnits(units);
-            return result;
+            return Scale.SetUnits(units);
         }
 
         public bool IsItemAssigned()
@@ -357,7 +354,7 @@ namespace DrabeDex
                     
 
                     // An "Others" line also needs a non-zero price.
-                    if ((decimal)scale.CurrentItem.Price == 0.0M)
+                    if (scale.CurrentItem.Price == 0.0M)
                     {                        
                         SaleActionResult saleActionResult = new SaleActionResult();
                         saleActionResult.IsOk = false;
@@ -564,8 +561,7 @@ namespace DrabeDex
         /// </summary>
         void modelDocument_OnDocumentMessage(object sender, DocumentMessageEventArgs e)
         {
-            DocumentMessageType documentMessageType = e.MessageType;
-            switch (documentMessageType)
+            switch (e.MessageType)
             {
                 case DocumentMessageType.ConnectionOffLine:
                     IsOnLine = false;
@@ -623,8 +619,7 @@ namespace DrabeDex
         {
             // The cast truncates instead of rounding. With DecimalPoint 2, 2.359 becomes 235.
             int unidades = (int)Math.Pow(10, scale.Configuration.DecimalPoint);
-            int price = (int)(value * unidades);
-            return price;
+            return (int)(value * unidades);
         }
 
         #endregion

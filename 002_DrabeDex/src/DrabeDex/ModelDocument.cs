@@ -163,7 +163,7 @@ namespace DrabeDex
                 CurrentDocument = LoadDocument(seller, isOnLine);
                 if (CurrentDocument == null)
                     return;
-                bool isLocal = !currentDocument.IsLocal;
+                bool isDocumentOnLine = !currentDocument.IsLocal;
                 // Incluimos la línea
                 currentDocument.Lines.Add(line);
                 currentDocument.CalcTotal();
@@ -172,14 +172,14 @@ namespace DrabeDex
                 if (currentDocument.IsNew)
                 {
                     // Cuando insertamos un nuevo documento con una línea, viene incluida y se gestionan las transacciones en el insert
-                    service.InsertDocument(currentDocument, isLocal, false);
+                    service.InsertDocument(currentDocument, isDocumentOnLine, false);
                     currentDocument.IsNew = false;
                 }
                 else
                 {
                     // Para documentos existentes hay que asignar el identificador a la línea
                     line.IdDocument = currentDocument.IdDocument;
-                    service.InsertDocumentLine(line, isLocal);
+                    service.InsertDocumentLine(line, isDocumentOnLine);
                 }
             }
             catch (DataServiceException ex)

@@ -171,7 +171,7 @@ namespace DrabeDex
                             // default value of each holds the instance name.
                             if (subKey.StartsWith("MSSQL."))
                             {
-                                using(RegistryKey rk = sqlserverKey.OpenSubKey(subKey.ToString(), false))
+                                using(RegistryKey rk = sqlserverKey.OpenSubKey(subKey, false))
                                 {
                                     if (rk != null)
                                     {

@@ -133,18 +133,18 @@ namespace Informes
 
 		public FormatoFila AddFilaDetalle()
 		{
-			FormatoFila result = new FormatoFila();
+			FormatoFila fila = new FormatoFila();
 			// Only the first detail row is kept and watched. Later calls return a row that is
 			// neither kept nor watched, and no detail row is added to filas.
 			if (FilaDetalle == null)
 			{
-				FilaDetalle = result;
-				result.PropertyChanged += new PropertyChangedEventHandler(result_PropertyChanged);
+				FilaDetalle = fila;
+				fila.PropertyChanged += new PropertyChangedEventHandler(fila_PropertyChanged);
 			}
-			return result;
+			return fila;
 		}
 
-		void result_PropertyChanged(object sender, PropertyChangedEventArgs e)
+		void fila_PropertyChanged(object sender, PropertyChangedEventArgs e)
 		{
 			// isBuilding blocks re-entry, since building rows may set DataContext again and fire
 			// this handler.

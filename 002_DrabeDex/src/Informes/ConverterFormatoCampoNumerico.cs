@@ -13,14 +13,10 @@ namespace Informes
             // passed to FormatearValor like any other value.
             if (value is decimal && ((decimal)value) == 0 && !String.IsNullOrEmpty(formato.TextoAImprimirSiEsCero))
             {
-                string valorFormateado = formato.TextoAImprimirSiEsCero;
-                value = valorFormateado;
-                return valorFormateado;                
+                return formato.TextoAImprimirSiEsCero;
             }
 
-            string valorF = FormatoCampoNumerico.FormatearValor(formato, value);
-            value = valorF;
-            return valorF;
+            return FormatoCampoNumerico.FormatearValor(formato, value);
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)

@@ -99,8 +99,6 @@ namespace Informes
         /// </summary>
         internal void SetBinding(DependencyObject element, DependencyProperty dp,string pathValue,object converter = null) 
         {
-            HelperReflexion reflexion = new HelperReflexion();
-
             if (HelperBinding.IsBinding(pathValue))
             {
                 CrearBinding(element, dp, pathValue, converter);

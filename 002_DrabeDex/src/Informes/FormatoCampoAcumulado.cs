@@ -44,7 +44,7 @@ namespace Informes
 		{
 			// MemberwiseClone is shallow, so the copy shares Body and any other reference members
 			// with the original.
-			return (FormatoCampoAcumulado)MemberwiseClone();
+			return MemberwiseClone();
 		}
 		
 	}

@@ -29,7 +29,6 @@ namespace Informes
         /// </summary>
         internal override void SetEstilo(TextBlock textBlock, bool isParaImpresion)
         {
-            EstiloCampo estilo = new EstiloCampo(this.Body.Estilo, isParaImpresion);
 
             textBlock.TextAlignment = this.TextAlignment;
 

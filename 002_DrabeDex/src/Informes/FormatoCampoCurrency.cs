@@ -27,7 +27,7 @@ namespace Informes
         /// tanto si tiene valor true ignorará el valor FormatearComoPorcentaje.
         /// </param>
         public FormatoCampoCurrency(double width, int numCaracteres, enumEstiloCampo estilo, string valor, IMoneda moneda, bool mostrarInicialesMoneda, bool noImprimirSiEsCero)
-            : base(width, numCaracteres, estilo, valor, enumTipoFormateo.Importe,(int)moneda.Decimales)
+            : base(width, numCaracteres, estilo, valor, enumTipoFormateo.Importe,moneda.Decimales)
         {
             // The base initializer already read moneda.Decimales as the precision, so a null
             // moneda fails there, before any of these lines run.
@@ -89,8 +89,6 @@ namespace Informes
 
             binding1 = new Binding(campoBinding);
 
-            FormatoCampoNumerico _this = this;
-
             MultiBinding multiBinding = new MultiBinding();
 
             // Y binding2 la fuente de datos
@@ -107,16 +105,16 @@ namespace Informes
 
             // Ahora, compruebo si con este campo se activan las propidades que indican
             // como expresar en el campo los valores nulos
-            if (_this.NoImprimirSiEsCero)
+            if (this.NoImprimirSiEsCero)
             {
                 // Takes priority over TextoAImprimirSiEsCero; the converter receives the fixed
                 // token "CeroEnBlanco" instead of replacement text.
                 multiBinding.ConverterParameter = "CeroEnBlanco";
             }
-            else if (!string.IsNullOrEmpty(_this.TextoAImprimirSiEsCero))
+            else if (!string.IsNullOrEmpty(this.TextoAImprimirSiEsCero))
             {
                 // If neither option is set, ConverterParameter stays null.
-                multiBinding.ConverterParameter = _this.TextoAImprimirSiEsCero;
+                multiBinding.ConverterParameter = this.TextoAImprimirSiEsCero;
             }
 
             // Creo el enlace que se utilizará para imprimir el valor en formato cadena
@@ -133,7 +131,7 @@ namespace Informes
         {
             // Shallow copy: the clone shares the same Moneda instance and every other reference
             // member with the original.
-            return (FormatoCampoCurrency)this.MemberwiseClone();
+            return this.MemberwiseClone();
         }
     }
 }

@@ -36,7 +36,7 @@ namespace Informes
 
                 System.Windows.Data.Binding b = new System.Windows.Data.Binding(pathValue);
 
-                System.Windows.Data.BindingOperations.SetBinding(element, dp, (System.Windows.Data.BindingBase)b);
+                System.Windows.Data.BindingOperations.SetBinding(element, dp, b);
             }
         }
 
@@ -45,7 +45,7 @@ namespace Informes
         /// </summary>
         public override object Clone()
         {
-            return (FormatoCampoDataset) MemberwiseClone();
+            return MemberwiseClone();
         }
     }
 }

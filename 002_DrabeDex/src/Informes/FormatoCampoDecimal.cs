@@ -57,8 +57,7 @@ namespace Informes
 
         public override object Clone()
         {
-            return (FormatoCampoDecimal)
-            MemberwiseClone();
+            return MemberwiseClone();
         }
         private void SetTemplate(enumTipoFormateo tipo)
         {

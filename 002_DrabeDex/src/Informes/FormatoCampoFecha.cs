@@ -28,7 +28,7 @@ namespace Informes
         /// </summary>
         public override object Clone()
         {
-            return (FormatoCampoFecha)this.MemberwiseClone();
+            return this.MemberwiseClone();
         }
     }
 }

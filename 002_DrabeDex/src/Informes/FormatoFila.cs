@@ -237,11 +237,11 @@ namespace Informes
                         double maxFontSize = 0;
 
                         double width = 0;
-                        Dictionary<int, Grid> gridStackPanelSubTotal = new Dictionary<int, Grid>();
-                        gridStackPanelSubTotal.Add(0, new System.Windows.Controls.Grid());
-                        foreach (FormatoCampo c_0 in Campos)
+                        Dictionary<int, Grid> grids = new Dictionary<int, Grid>();
+                        grids.Add(0, new System.Windows.Controls.Grid());
+                        foreach (FormatoCampo campo in Campos)
                         {
-                            if (!c_0.IsVisible)
+                            if (!campo.IsVisible)
                                 continue;
 
                             txtBlock = new TextBlock();
@@ -251,43 +251,43 @@ namespace Informes
                             // 200, 150 and 100, the third field goes to a second grid. A NaN width
                             // never wraps and makes the running width NaN, so no later field in
                             // the row wraps either.
-                            if (width + c_0.Width > (stackPanel.Width))
+                            if (width + campo.Width > (stackPanel.Width))
                             {
                                 c = 0;
                                 width = 0;
                                 j++;
-                                gridStackPanelSubTotal.Add(j, new Grid());
+                                grids.Add(j, new Grid());
                             }
 
                             ColumnDefinition col = new ColumnDefinition();
-                            gridStackPanelSubTotal[j].ColumnDefinitions.Add(col);
+                            grids[j].ColumnDefinitions.Add(col);
 
-                            if (double.IsNaN(c_0.Width))
+                            if (double.IsNaN(campo.Width))
                                 col.Width = GridLength.Auto;
                             else
-                                col.Width = new GridLength(c_0.Width);
+                                col.Width = new GridLength(campo.Width);
 
                             Grid.SetColumn(txtBlock, c);
-                            c_0.SetBinding(txtBlock, TextBlock.TextProperty, c_0.Valor);
+                            campo.SetBinding(txtBlock, TextBlock.TextProperty, campo.Valor);
                             
-                            c_0.SetEstilo(txtBlock, isParaImpresion);
+                            campo.SetEstilo(txtBlock, isParaImpresion);
 
                             if (txtBlock.FontSize > maxFontSize)
                                 maxFontSize = txtBlock.FontSize;
 
                             c++;
 
-                            width += c_0.Width;
+                            width += campo.Width;
 
-                            gridStackPanelSubTotal[j].Children.Add(txtBlock);
+                            grids[j].Children.Add(txtBlock);
 
-                            double cKKRow = new EstiloCampo(c_0.Body.Estilo, isParaImpresion).Height;
+                            double heightCampo = new EstiloCampo(campo.Body.Estilo, isParaImpresion).Height;
                             // The row is as high as its tallest field: heights 10 then 12 give
                             // 12; heights 10 then 8 give 10.
-                            height = cKKRow > height ? cKKRow : height;
+                            height = heightCampo > height ? heightCampo : height;
                         }
 
-                        foreach (Grid grid in gridStackPanelSubTotal.Values)
+                        foreach (Grid grid in grids.Values)
                         {
                             Elementos.Add(grid);
                             stackPanel.Children.Add(grid);
@@ -295,7 +295,7 @@ namespace Informes
 
                         // One line of that height for each grid the fields wrapped into, plus 2:
                         // 10 on one line becomes 12.
-                        height = height * gridStackPanelSubTotal.Count + 2;
+                        height = height * grids.Count + 2;
                     }
                     break;
               }

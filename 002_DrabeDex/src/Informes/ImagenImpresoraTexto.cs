@@ -98,9 +98,8 @@ namespace Informes
         /// and 5 take FNumColumnas / 8 and FNumFilas cast to byte, so each must stay within 0..255.
         /// The return value counts only image bytes, not the 7 header bytes.
         /// </summary>
-        public int GrabarImagen(Impresora FImpresora)
+        public int GrabarImagen(Impresora impresora)
         {
-            int _cantidadBytesEnviados = 0;
             byte[] mapaAux = new byte[FMapaBytes.Length];
 
             // Trasponemos los bytes de la imagen
@@ -122,11 +121,9 @@ namespace Informes
             HelperNumerico.AddBytesToArray(ref MemLinea, PosbInicializa);
             HelperNumerico.AddBytesToArray(ref MemLinea, mapaAux);
 
-            FImpresora.Puerto.Escribir(MemLinea, false);
+            impresora.Puerto.Escribir(MemLinea, false);
 
-            _cantidadBytesEnviados = mapaAux.Length;
-
-            return _cantidadBytesEnviados;
+            return mapaAux.Length;
         }
 
     }

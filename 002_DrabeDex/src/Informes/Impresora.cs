@@ -116,7 +116,7 @@ namespace Informes
             }
             this.FDispatcher = dispatcher;
 
-            this.Interfaz = 7;
+            this.Interfaz = (int)enumInterfazDispositivo.WinSpool;
 
             // Loads the command strings used by text mode. This must run before any text-mode
             // print.
@@ -321,7 +321,7 @@ namespace Informes
             if (this.widthPapel == 0)
                 this.widthPapel = (this.Caracteristicas.OrientedPageMediaWidth != null)
                                 ? this.Caracteristicas.OrientedPageMediaWidth.Value
-                                : (double)302;
+                                : 302;
             if (this.heightPapel == 0)
                 this.heightPapel = (this.Caracteristicas.OrientedPageMediaHeight != null)
                                 ? this.Caracteristicas.OrientedPageMediaHeight.Value
@@ -371,18 +371,17 @@ namespace Informes
                 }
             }
 
-            foreach (var loop_band in informe.Bandas)
+            foreach (var banda in informe.Bandas)
             {
-                int numFila = 0;
-                foreach (FormatoFila loop_filaFormato in loop_band.Filas)
+                foreach (FormatoFila fila in banda.Filas)
                 {
-                    switch (loop_filaFormato.Tipo)
+                    switch (fila.Tipo)
                     {
                         case enumTipoFormatoFila.Separacion:
 
                             // Separator rows use only their first field, and Campos must not be
                             // empty.
-                            var campo = loop_filaFormato.Campos.First();
+                            var campo = fila.Campos.First();
 
                             this.SetEstilo(ref comandosImprimir, campo);
 
@@ -419,13 +418,13 @@ namespace Informes
 
                             // A single field aligns against the whole line. Several fields each
                             // align within their own NumCaracteres.
-                            if (loop_filaFormato.Campos.Count() == 1)
+                            if (fila.Campos.Count() == 1)
                             {
-                                campo = loop_filaFormato.Campos.First();
+                                campo = fila.Campos.First();
 
                                 // A row with no value still gets the newline below, so it prints
                                 // as a blank line.
-                                textoImpr = GetValor(campo, loop_filaFormato.DataContext);
+                                textoImpr = GetValor(campo, fila.DataContext);
 
                                 if (textoImpr != null)
                                 {
@@ -464,9 +463,9 @@ namespace Informes
                             else
                             {
                                 textoImpr = "";
-                                foreach (FormatoCampo formatoCampo in loop_filaFormato.Campos)
+                                foreach (FormatoCampo formatoCampo in fila.Campos)
                                 {
-                                    textoImpr = GetValor(formatoCampo, loop_filaFormato.DataContext);
+                                    textoImpr = GetValor(formatoCampo, fila.DataContext);
 
                                     if (textoImpr != null)
                                     {
@@ -506,7 +505,6 @@ namespace Informes
                         default:
                             break;
                     }
-                    numFila++;
                     // Every row ends with a newline, including image rows, which print nothing
                     // else.
                     HelperNumerico.AddBytesToArray(ref comandosImprimir, Environment.NewLine);
@@ -551,9 +549,9 @@ namespace Informes
              * Poniendo 8 seleccionamos BoldM
             */
             if(estilocampo.FontWeight == FontWeights.Bold)
-                underline = (byte)8;
+                underline = 8;
             else if (estilocampo.FontWeight == FontWeights.Black)
-                underline = (byte)8;
+                underline = 8;
 
 
             // The style overrides the value taken from the font weight for Titulo and Subrayado.
@@ -561,15 +559,15 @@ namespace Informes
             switch (formato.Body.Estilo)
             {
                 case enumEstiloCampo.Titulo:
-                    underline = (byte)8;
-                    estilo = (byte)1;
+                    underline = 8;
+                    estilo = 1;
                     break;
                 case enumEstiloCampo.Subtitulo:
-                    estilo = (byte)1;
+                    estilo = 1;
                     break;
                 case enumEstiloCampo.Subrayado:
-                    underline = (byte)176;
-                    estilo = (byte)1;
+                    underline = 176;
+                    estilo = 1;
                     break;
                 case enumEstiloCampo.Normal:
                     break;

@@ -38,9 +38,9 @@ namespace Informes
 
         public bool GetPixel(Point pos)
         {
-            int byteIndex = (int)pos.Y * FStride;
-            byteIndex += (int)pos.X / 8;
-            int bitIndex = (int)pos.X % 8;
+            int byteIndex = pos.Y * FStride;
+            byteIndex += pos.X / 8;
+            int bitIndex = pos.X % 8;
 
             byte valorByte = pixels[byteIndex];
 
@@ -54,7 +54,7 @@ namespace Informes
         /// </summary>
         private bool[] GetBits(byte valorByte)
         {
-            int val = (int)valorByte;
+            int val = valorByte;
             bool[] bits = new bool[8];
 
             for (int i = 7; i > 1; i--)

@@ -273,12 +273,11 @@ namespace Informes
 
         /// <summary>
         /// Polls the PrintSystemJobInfo passed as param until it completes, fails or times out, and
-        /// raises OnError for each problem seen. Error is the flag that keeps the loop running, not
-        /// an error state.
+        /// raises OnError for each problem seen. esperando is the flag that keeps the loop running.
         /// </summary>
         private void CallBack_EstadoPrintJob(object param)
         {
-            bool Error = true;
+            bool esperando = true;
             bool CancelarTrabajo = false;
             PrintJobStatus printStatus = PrintJobStatus.None;
 
@@ -304,25 +303,25 @@ namespace Informes
                 if ((printStatus & PrintJobStatus.Blocked) == PrintJobStatus.Blocked)
                 {
                     GenerarError("", "DocumentoBloqueado");
-                    Error = false;
+                    esperando = false;
                     CancelarTrabajo = true;
                 }
                 else if ((printStatus & PrintJobStatus.Error) == PrintJobStatus.Error)
                 {
                     GenerarError("", "NoImprimirDocumento");
-                    Error = false;
+                    esperando = false;
                     CancelarTrabajo = true;
                 }
                 else if ((printStatus & PrintJobStatus.Offline) == PrintJobStatus.Offline)
                 {
                     GenerarError("", "NoImpresoraLinea");
-                    Error = false;
+                    esperando = false;
                     CancelarTrabajo = true;
                 }
                 else if ((printStatus & PrintJobStatus.PaperOut) == PrintJobStatus.PaperOut)
                 {
                     GenerarError("", "NoPapelImpresora");
-                    Error = false;
+                    esperando = false;
                     CancelarTrabajo = true;
                 }
                 else if ((printStatus & PrintJobStatus.Paused) == PrintJobStatus.Paused)
@@ -333,11 +332,11 @@ namespace Informes
                 }
                 else if ((printStatus & PrintJobStatus.Completed) == PrintJobStatus.Completed)
                 {
-                    Error = false;
+                    esperando = false;
                 }
                 else if ((printStatus & PrintJobStatus.Deleted) == PrintJobStatus.Deleted)
                 {
-                    Error = false;
+                    esperando = false;
                 }
                 // With the 1000 ms sleep, the timeout trips on about the eleventh poll. It ends
                 // the loop, but the job is not cancelled.
@@ -346,10 +345,10 @@ namespace Informes
                 if ((tiempoFinal - tiempoInicial) > 10000)
                 {
                     GenerarError("", "NoImprimirDocumento");
-                    Error = false;
+                    esperando = false;
                 }
             }
-            while (Error);
+            while (esperando);
 
             sw.Stop();
 

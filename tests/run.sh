@@ -7,7 +7,7 @@ export MONO_IOMAP=all
 dotnet build PelbeRenScale.sln -nodeReuse:false
 data=$(mktemp -d)
 dotnet stubs/SqlServer/bin/Debug/net10.0/SqlServer.dll 14330 "$data" \
-  --init ScalePos=002_DrabeDex/src/DrabeDex/Schema.sql > "$data/server.log" 2>&1 &
+  --init ScalePos=DrabeDex/src/DrabeDex/Schema.sql > "$data/server.log" 2>&1 &
 server=$!
 trap 'kill $server 2>/dev/null || true; rm -rf "$data"' EXIT
 for i in $(seq 1 60); do grep -q listening "$data/server.log" && break; sleep 0.5; done

@@ -18,8 +18,8 @@ namespace Tests.PelbeRenScale
             builder.MultipleActiveResultSets = true;
             this.ConnectionString = builder.ConnectionString;
 
-            Consultar(File.ReadAllText(Raiz("002_DrabeDex/src/DrabeDex/Schema.sql")));
-            Consultar(File.ReadAllText(Raiz("001_PelbeRenScale/src/Schema.sql")));
+            Consultar(File.ReadAllText(Raiz("DrabeDex/src/DrabeDex/Schema.sql")));
+            Consultar(File.ReadAllText(Raiz("PelbeRenScale/src/Schema.sql")));
         }
 
         public string ConnectionString { get; private set; }
